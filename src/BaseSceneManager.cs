@@ -81,7 +81,7 @@ public class BaseSceneManager : MonoBehaviour
         }
     }
 
-    private IEnumerator LoadAsset(Asset asset, Action<Asset> onLoaded = null)
+    protected IEnumerator LoadAsset(Asset asset, Action<Asset> onLoaded = null)
     {
         if (asset.path == AssetPath.StreamingAssets)
         {

@@ -11,6 +11,8 @@ public class GameManager
 		WillSmith,
 		OprahWinfrey,
 		ScarlettJohansson,
+		Boy,
+		KimKardashian,
 	}
 	/// <summary>
 	/// This is not persisted, so every run starts with HarryStyles.
