@@ -52,8 +52,8 @@ namespace Host
             switch (cmd)
             {
                 case "tap":
-                    if (words.Length != 2) return "error: usage: tap PATH";
-                    return Tap(words[1]);
+                    if (words.Length < 2) return "error: usage: tap PATH";
+                    return Tap(Rest(line, cmd));
                 case "drag":
                     {
                         if (words.Length < 6 || words.Length % 2 != 0) return "error: usage: drag PATH X1 Y1 X2 Y2 ...";
@@ -78,8 +78,12 @@ namespace Host
                         return null;
                     }
                 case "show":
-                    if (words.Length != 2) return "error: usage: show PATH";
-                    return Show(words[1]);
+                    {
+                        if (words.Length < 2) return "error: usage: show PATH";
+                        string shown = Show(Rest(line, cmd));
+                        Engine.Step();
+                        return shown;
+                    }
                 case "scene":
                     if (words.Length != 1) return "error: usage: scene";
                     string name = SceneManager.GetActiveScene().name;
@@ -88,6 +92,12 @@ namespace Host
                 default:
                     return "error: unknown command '" + cmd + "' (tap, drag, touch, wait, show, scene)";
             }
+        }
+
+        /// <summary>The line after its command word: a path may hold spaces ("Main Camera").</summary>
+        static string Rest(string line, string cmd)
+        {
+            return line.Trim().Substring(cmd.Length).Trim();
         }
 
         static bool Points(string[] words, int from, out List<Vector2> points)
@@ -197,25 +207,28 @@ namespace Host
                 es.pointerOverObject = go;
             PointerEventData data = Pointer(frames[0]);
             Input.SetMouse(frames[0], true);
-            data.pointerPress = Send(go, data, ExecuteEvents.pointerDownHandler);
+            GameObject press = Send(go, data, ExecuteEvents.pointerDownHandler);
+            data.pointerPress = press;
             Send(go, data, ExecuteEvents.initializePotentialDrag);
             data.dragging = true;
-            data.pointerDrag = Send(go, data, ExecuteEvents.beginDragHandler);
+            // The object that took the drag's start takes the rest of it.
+            GameObject target = Send(go, data, ExecuteEvents.beginDragHandler) ?? go;
+            data.pointerDrag = target;
             Engine.Step();
             for (int i = 1; i < frames.Count; i++)
             {
                 data.delta = frames[i] - frames[i - 1];
                 data.position = frames[i];
                 Input.SetMouse(frames[i], true);
-                Send(go, data, ExecuteEvents.dragHandler);
+                Send(target, data, ExecuteEvents.dragHandler);
                 Engine.Step();
             }
             Vector2 last = frames[frames.Count - 1];
             Input.SetMouse(last, false);
             data.delta = Vector2.zero;
-            Send(go, data, ExecuteEvents.endDragHandler);
+            Send(target, data, ExecuteEvents.endDragHandler);
             data.dragging = false;
-            Send(go, data, ExecuteEvents.pointerUpHandler);
+            Send(press ?? go, data, ExecuteEvents.pointerUpHandler);
             Engine.Step();
             if (null != EventSystem.current)
                 EventSystem.current.pointerOverObject = null;

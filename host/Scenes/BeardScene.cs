@@ -151,10 +151,10 @@ namespace Host
             manager._listPreLoadTexture = Build.Preload("", "", "Beard/UI/panel.png", "", "");
         }
 
-        static void EyesWhileUsed(BaseTool tool, ModelEmotion face)
+        /// <summary>Once the tool is taken up, the eyes follow the touch.</summary>
+        static void Watch(BaseTool tool, ModelEmotion face)
         {
             tool.OnToolStart.AddListener(() => face.SetShowEyeMove(true));
-            tool.OnToolEnd.AddListener(() => face.SetShowEyeMove(false));
         }
 
         static T Scribble<T>(StationTool t, GameSceneManager manager, ScribbleTool.ScribbleType type, int painters) where T : ScribbleTool
@@ -185,7 +185,7 @@ namespace Host
             trigger.OnHonverCollisions.AddListener(() => scissors.OnMessyTrigger(trigger));
             trigger.OnToolStart.AddListener(() => scissors.SetPickup(true));
             trigger.OnToolEnd.AddListener(() => scissors.SetPickup(false));
-            EyesWhileUsed(trigger, face);
+            Watch(trigger, face);
             return t;
         }
 
@@ -200,7 +200,7 @@ namespace Host
             trigger.OnHonverCollisions.AddListener(() => messy.OnMessyTrigger(trigger));
             trigger.OnToolStart.AddListener(() => shaver.SetShock(true));
             trigger.OnToolEnd.AddListener(() => shaver.SetShock(false));
-            EyesWhileUsed(trigger, face);
+            Watch(trigger, face);
             return t;
         }
 
@@ -212,7 +212,7 @@ namespace Host
             shaver._shaver = t.Part("Shaver", 0, 20).rectTransform;
             scribble.OnToolStart.AddListener(() => shaver.SetShock(true));
             scribble.OnToolEnd.AddListener(() => shaver.SetShock(false));
-            EyesWhileUsed(scribble, face);
+            Watch(scribble, face);
             return t;
         }
 
@@ -228,7 +228,7 @@ namespace Host
             trigger.OnHonverCollisions.AddListener(() => fur.OnFurTrigger(trigger));
             trigger.OnHonverCollisions.AddListener(() => forceps.OnFurTrigger(trigger));
             forceps.OnTriggerAction.AddListener(face.InsertSad);
-            EyesWhileUsed(trigger, face);
+            Watch(trigger, face);
             return t;
         }
 
@@ -237,6 +237,8 @@ namespace Host
             StationTool t = Station.Tool(page, "Bubble", -240);
             BubbleTool bubble = t.Add<BubbleTool>(manager);
             bubble._hand = hand;
+            // The scene's own check data until the model's is linked.
+            bubble._checkData = ScriptableObject.CreateInstance<ScribbleCheckData>();
             bubble._bubblePrefab = Resources.Load<GameObject>(BubblePrefab).transform;
             ToolBottleWithCap bottle = t.Image.gameObject.AddComponent<ToolBottleWithCap>();
             bottle._cap = t.Part("Cap", 0, 60, 60, 30).rectTransform;
@@ -260,7 +262,7 @@ namespace Host
             trigger.OnToolStart.AddListener(() => canvas.ShowBubbleTip(true));
             trigger.OnToolEnd.AddListener(() => canvas.ShowBubbleTip(false));
             clean.OnCleanDone.AddListener(() => face.SetShowHappy(true));
-            EyesWhileUsed(trigger, face);
+            Watch(trigger, face);
             return t;
         }
 
@@ -278,7 +280,7 @@ namespace Host
             trigger.OnHonverCollisions.AddListener(() => scar.OnScarTrigger(trigger));
             trigger.OnToolStart.AddListener(() => scraper.SetUse(true));
             trigger.OnToolEnd.AddListener(() => scraper.SetUse(false));
-            EyesWhileUsed(trigger, face);
+            Watch(trigger, face);
             return t;
         }
 
@@ -344,7 +346,7 @@ namespace Host
             trigger.OnHonverCollisions.AddListener(() => messy.OnMessyTrigger(trigger));
             trigger.OnHonverCollisions.AddListener(() => fur.OnFurTrigger(trigger));
             trigger.OnHonverCollisions.AddListener(() => scar.OnScarTrigger(trigger));
-            EyesWhileUsed(trigger, face);
+            Watch(trigger, face);
             return t;
         }
     }

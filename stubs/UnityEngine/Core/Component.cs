@@ -3,7 +3,6 @@
 // OnDestroy by name, whatever their access level.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine

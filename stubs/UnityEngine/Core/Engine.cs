@@ -369,7 +369,7 @@ namespace UnityEngine
                 return null;
             if (!Object.IsAlive(owner) || owner.m_gameObject.m_isPrefab || !owner.m_gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             var co = new Coroutine { m_owner = owner, m_root = routine, m_methodName = methodName };

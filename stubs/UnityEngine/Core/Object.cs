@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Object, the base of every engine object and asset.
 // A destroyed object compares equal to null and converts to false; Instantiate copies a GameObject tree.
-using System;
 
 namespace UnityEngine
 {

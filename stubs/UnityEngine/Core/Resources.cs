@@ -81,12 +81,8 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-
-        public static ResourceRequest LoadAsync(string path, Type type) =>
-            new ResourceRequest { m_asset = Load(path, type), m_done = true };
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object =>
+            new ResourceRequest { m_asset = Load(path, typeof(T)), m_done = true };
 
         public static void UnloadAsset(Object assetToUnload)
         {
