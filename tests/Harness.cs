@@ -36,7 +36,6 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Engine.Reset();
-            Plugins.Reset();
             ResetStatics(typeof(GameManager).Assembly);
             ResetStatics(typeof(Build).Assembly);
             Scenes.RegisterAll();

@@ -186,6 +186,7 @@ namespace Host
             trigger.OnHonverCollisions.AddListener(() => wet.OnHairAreaTrigger(trigger));
             trigger.OnHonverOutCollisions.AddListener(wet.OnHairAreaOutTrigger);
             clean.OnCleanDone.AddListener(() => face.SetShowHappy(true));
+            wet.OnTriggerDone.AddListener(() => face.SetShowHappy(true));
             EyesWhileUsed(trigger, face);
             return t;
         }
@@ -250,10 +251,10 @@ namespace Host
             scraper._handle = t.Part("Handle", 0, -30, 30, 80).rectTransform;
             scraper._blade = t.Part("Blade", 0, 30, 80, 20).rectTransform;
             trigger.OnHonverCollisions.AddListener(() => side.OnHairSideTrigger(trigger));
+            // The blade on the side hurts; the eyes are left to show it.
             trigger.OnHonverCollisions.AddListener(face.InsertSad);
             trigger.OnToolStart.AddListener(() => scraper.SetUse(true));
             trigger.OnToolEnd.AddListener(() => scraper.SetUse(false));
-            EyesWhileUsed(trigger, face);
             return t;
         }
 

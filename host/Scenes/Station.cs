@@ -61,9 +61,9 @@ namespace Host
     }
 
     /// <summary>
-    /// What the beard, hair and leg scenes share, as their scene files would hold it. Positions are
-    /// canvas pixels; the canvas is centred on the camera, so local (x, y) is the screen point
-    /// (x + 384, y + 682).
+    /// What the beard, hair and leg scenes share, as their scene files would hold it. Canvas parts
+    /// are placed in canvas pixels (the canvas is centred on the camera, so local (x, y) under it is
+    /// the screen point (x + 384, y + 682)); model parts in world units.
     /// </summary>
     public static class Station
     {
@@ -178,12 +178,6 @@ namespace Host
             return Build.LockHandler(null, items);
         }
 
-        /// <summary>A preload list of StreamingAssets sprites (empty urls are set by ActionBeforePreload).</summary>
-        public static BaseSceneManager.Asset[] Preload(params string[] urls)
-        {
-            return Build.Preload(urls);
-        }
-
         /// <summary>The view's face scripts: ModelEmotion with its ModelVoice.</summary>
         public static ModelEmotion Face(GameObject view)
         {
@@ -193,7 +187,7 @@ namespace Host
         }
 
         /// <summary>Every expression ModelEmotion plays ("1" is the eye-following face).</summary>
-        public static readonly string[] Expressions = { "zhayan", "tp", "xiangxiakan", "daxiao", "tongku", "1" };
+        static readonly string[] Expressions = { "zhayan", "tp", "xiangxiakan", "daxiao", "tongku", "1" };
 
         /// <summary>The model's face parts ModelEmotion.InitFace finds: "Eye/Pupil" and "Emotion".</summary>
         public static void FaceParts(GameObject model, float x, float y)

@@ -13,8 +13,7 @@ namespace Spine
 
         public void Add(T item)
         {
-            if (Count == Items.Length)
-                Array.Resize(ref Items, Math.Max(4, Count * 2));
+            Array.Resize(ref Items, Count + 1);
             Items[Count++] = item;
         }
     }

@@ -119,6 +119,7 @@ namespace UnityEngine
             Input.ResetState();
             PlayerPrefs.Reload();
             DG.Tweening.DOTween.KillAll();
+            Plugins.Reset();
             EventSystem.current = null;
         }
 
