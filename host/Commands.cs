@@ -343,7 +343,7 @@ namespace Host
             if (c is RenderTexturePainter)
             {
                 RenderTexturePainter p = (RenderTexturePainter)c;
-                return "RenderTexturePainter" + Enabled(p) + ": coverage " + (p.IsInited ? F(p.Coverage) + ", alpha " + F(p.CanvasAlpha) : "not inited");
+                return "RenderTexturePainter" + Enabled(p) + ": coverage " + (p.IsInited ? F(p.Coverage) + ", alpha " + F(p.CanvasAlpha) + ", source " + (null == p.SourceTexture ? "none" : p.SourceTexture.name) : "not inited");
             }
             if (c is AudioSource)
             {
