@@ -477,13 +477,41 @@ public class RenderTexturePainter : MonoBehaviour
             return;
         }
 
+        float radius = w * 0.5f;
+
+        ForEachPixel(centre, w, h, _width, _height, (x, y, u, v) =>
+        {
+            float weight;
+            if (round)
+            {
+                float dx = x + 0.5f - centre.x;
+                float dy = y + 0.5f - centre.y;
+                weight = dx * dx + dy * dy <= radius * radius ? 1f : 0f;
+            }
+            else
+            {
+                weight = _penPixels[(int)(v * _penHeight) * _penWidth + (int)(u * _penWidth)].a;
+            }
+
+            if (weight > 0)
+            {
+                PaintPixel(x, y, Mathf.Clamp01(weight));
+            }
+        });
+    }
+
+    /// <summary>
+    /// Calls visit(x, y, u, v) for each pixel of a width by height target whose centre falls in the
+    /// w by h rectangle centred on centre; u and v (0 to 1) are where in the rectangle it falls.
+    /// </summary>
+    private static void ForEachPixel(Vector2 centre, float w, float h, int width, int height, System.Action<int, int, float, float> visit)
+    {
         float left = centre.x - w * 0.5f;
         float bottom = centre.y - h * 0.5f;
         int xMin = Mathf.Max(0, Mathf.FloorToInt(left));
-        int xMax = Mathf.Min(_width - 1, Mathf.CeilToInt(left + w));
+        int xMax = Mathf.Min(width - 1, Mathf.CeilToInt(left + w));
         int yMin = Mathf.Max(0, Mathf.FloorToInt(bottom));
-        int yMax = Mathf.Min(_height - 1, Mathf.CeilToInt(bottom + h));
-        float radius = w * 0.5f;
+        int yMax = Mathf.Min(height - 1, Mathf.CeilToInt(bottom + h));
 
         for (int y = yMin; y <= yMax; y++)
         {
@@ -501,22 +529,7 @@ public class RenderTexturePainter : MonoBehaviour
                     continue;
                 }
 
-                float weight;
-                if (round)
-                {
-                    float dx = x + 0.5f - centre.x;
-                    float dy = y + 0.5f - centre.y;
-                    weight = dx * dx + dy * dy <= radius * radius ? 1f : 0f;
-                }
-                else
-                {
-                    weight = _penPixels[(int)(v * _penHeight) * _penWidth + (int)(u * _penWidth)].a;
-                }
-
-                if (weight > 0)
-                {
-                    PaintPixel(x, y, Mathf.Clamp01(weight));
-                }
+                visit(x, y, u, v);
             }
         }
     }
@@ -574,46 +587,22 @@ public class RenderTexturePainter : MonoBehaviour
         Vector2 point = ScreenToCanvas(screenPosition, camera);
         point = new Vector2(point.x * dstWidth / _width, point.y * dstHeight / _height);
 
-        float w = source.width * scale;
-        float h = source.height * scale;
-        float left = point.x - w * 0.5f;
-        float bottom = point.y - h * 0.5f;
-        int xMin = Mathf.Max(0, Mathf.FloorToInt(left));
-        int xMax = Mathf.Min(dstWidth - 1, Mathf.CeilToInt(left + w));
-        int yMin = Mathf.Max(0, Mathf.FloorToInt(bottom));
-        int yMax = Mathf.Min(dstHeight - 1, Mathf.CeilToInt(bottom + h));
-
         int blendSrc = (int)mat.GetFloat("_BlendSrc");
         int blendDst = (int)mat.GetFloat("_BlendDst");
 
-        for (int y = yMin; y <= yMax; y++)
+        ForEachPixel(point, source.width * scale, source.height * scale, dstWidth, dstHeight, (x, y, u, v) =>
         {
-            float v = (y + 0.5f - bottom) / h;
-            if (v < 0 || v >= 1)
+            Color s = src[(int)(v * source.height) * source.width + (int)(u * source.width)];
+            if (s.a <= 0)
             {
-                continue;
+                return;
             }
 
-            for (int x = xMin; x <= xMax; x++)
-            {
-                float u = (x + 0.5f - left) / w;
-                if (u < 0 || u >= 1)
-                {
-                    continue;
-                }
-
-                Color s = src[(int)(v * source.height) * source.width + (int)(u * source.width)];
-                if (s.a <= 0)
-                {
-                    continue;
-                }
-
-                int index = y * dstWidth + x;
-                Color d = dst[index];
-                Color result = s * BlendFactor(blendSrc, s, d) + d * BlendFactor(blendDst, s, d);
-                dst[index] = new Color(Mathf.Clamp01(result.r), Mathf.Clamp01(result.g), Mathf.Clamp01(result.b), Mathf.Clamp01(result.a));
-            }
-        }
+            int index = y * dstWidth + x;
+            Color d = dst[index];
+            Color result = s * BlendFactor(blendSrc, s, d) + d * BlendFactor(blendDst, s, d);
+            dst[index] = new Color(Mathf.Clamp01(result.r), Mathf.Clamp01(result.g), Mathf.Clamp01(result.b), Mathf.Clamp01(result.a));
+        });
 
         if (isOwnCanvas)
         {

@@ -25,12 +25,7 @@ namespace Host
             Resources.RegisterPrefab("Particle/BeardOpening", root => root.AddComponent<Particle2DSystem>());
             Station.SpritePrefab(BubblePrefab, 0.4f);
             Station.SpritePrefab(CreamPrefab, 0.3f);
-            Resources.RegisterPrefab(BandAidPrefab, root =>
-            {
-                Build.Sprite(root, "Normal");
-                Build.Sprite(root, "Flip");
-                root.transform.localScale = new Vector3(0.3f, 0.3f, 1);
-            });
+            Station.BandAidPrefab(BandAidPrefab, 0.3f);
         }
 
         /// <summary>
@@ -59,10 +54,8 @@ namespace Host
 
         static void Marks(GameObject beard, string group, string tag, bool shown, params Vector2[] places)
         {
-            GameObject container = Build.Go(group, beard);
-            for (int i = 0; i < places.Length; i++)
+            foreach (SpriteRenderer sr in Station.Marks(beard, group, tag, 0.3f, 0.3f, places))
             {
-                SpriteRenderer sr = Build.Sprite(container, group + i, places[i].x, places[i].y, tag, 0.3f, 0.3f);
                 sr.enabled = shown;
                 sr.gameObject.AddComponent<TransformInfoMark>();
             }
@@ -94,8 +87,7 @@ namespace Host
             StationTool forceps = Forceps(bench.Pages[0], manager, face);
 
             // Page 1: foam, razor, scraper.
-            Image hand = Build.Image(canvas.gameObject, "Hand", 0, 0, 100, 100);
-            hand.gameObject.SetActive(false);
+            Image hand = Station.Hidden(canvas.gameObject, "Hand", 0, 0);
             StationTool bubble = Bubble(bench.Pages[1], manager, hand);
             StationTool shaver = Shaver(bench.Pages[1], manager, face, canvasController, bubble.Root.GetComponent<BubbleTool>());
             StationTool scraper = Scraper(bench.Pages[1], manager, face);
@@ -157,34 +149,21 @@ namespace Host
             tool.OnToolStart.AddListener(() => face.SetShowEyeMove(true));
         }
 
-        static T Scribble<T>(StationTool t, GameSceneManager manager, ScribbleTool.ScribbleType type, int painters) where T : ScribbleTool
+        /// <summary>The bottle's cap, on the dragged picture.</summary>
+        static ToolBottleWithCap Bottle(StationTool t)
         {
-            T tool = t.Add<T>(manager);
-            tool._scribbleMode = ScribbleTool.ScribbleMode.DragTool;
-            tool._scribbleType = type;
-            tool._arrayPainter = new RenderTexturePainter[painters];
-            return tool;
-        }
-
-        static CollisionTriggerTool Trigger(StationTool t, GameSceneManager manager, int containers)
-        {
-            CollisionTriggerTool tool = t.Add<CollisionTriggerTool>(manager);
-            tool._arrayCollidersContainer = new Transform[containers];
-            return tool;
+            ToolBottleWithCap bottle = t.Image.gameObject.AddComponent<ToolBottleWithCap>();
+            bottle._cap = t.Part("Cap", 0, 60, 60, 30).rectTransform;
+            return bottle;
         }
 
         static StationTool Scissors(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "Scissors", -270);
-            CollisionTriggerTool trigger = Trigger(t, manager, 1);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 1);
             ToolBeardMessy messy = t.Root.AddComponent<ToolBeardMessy>();
-            ToolScissors scissors = t.Root.AddComponent<ToolScissors>();
-            scissors._left = t.Part("Left", -20, 0).rectTransform;
-            scissors._right = t.Part("Right", 20, 0).rectTransform;
             trigger.OnHonverCollisions.AddListener(() => messy.OnMessyTrigger(trigger));
-            trigger.OnHonverCollisions.AddListener(() => scissors.OnMessyTrigger(trigger));
-            trigger.OnToolStart.AddListener(() => scissors.SetPickup(true));
-            trigger.OnToolEnd.AddListener(() => scissors.SetPickup(false));
+            Station.Scissors(t, trigger);
             Watch(trigger, face);
             return t;
         }
@@ -192,14 +171,11 @@ namespace Host
         static StationTool ElectricShaver(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "ElectricShaver", -90);
-            Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 1);
-            CollisionTriggerTool trigger = Trigger(t, manager, 1);
+            Station.Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 1);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 1);
             ToolBeardMessy messy = t.Root.AddComponent<ToolBeardMessy>();
-            ToolElectricShaver shaver = t.Root.AddComponent<ToolElectricShaver>();
-            shaver._shaver = t.Part("Shaver", 0, 20).rectTransform;
             trigger.OnHonverCollisions.AddListener(() => messy.OnMessyTrigger(trigger));
-            trigger.OnToolStart.AddListener(() => shaver.SetShock(true));
-            trigger.OnToolEnd.AddListener(() => shaver.SetShock(false));
+            Station.ElectricShaver(t, trigger);
             Watch(trigger, face);
             return t;
         }
@@ -207,11 +183,8 @@ namespace Host
         static StationTool ElectricShaverRound(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "ElectricShaverRound", 90);
-            ScribbleTool scribble = Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 2);
-            ToolElectricShaver shaver = t.Root.AddComponent<ToolElectricShaver>();
-            shaver._shaver = t.Part("Shaver", 0, 20).rectTransform;
-            scribble.OnToolStart.AddListener(() => shaver.SetShock(true));
-            scribble.OnToolEnd.AddListener(() => shaver.SetShock(false));
+            ScribbleTool scribble = Station.Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 2);
+            Station.ElectricShaver(t, scribble);
             Watch(scribble, face);
             return t;
         }
@@ -219,14 +192,10 @@ namespace Host
         static StationTool Forceps(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "Forceps", 270);
-            CollisionTriggerTool trigger = Trigger(t, manager, 1);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 1);
             ToolBeardFur fur = t.Root.AddComponent<ToolBeardFur>();
-            ToolForceps forceps = t.Root.AddComponent<ToolForceps>();
-            forceps._state1 = t.Part("State1");
-            forceps._state2 = t.Part("State2");
-            forceps._state2.enabled = false;
             trigger.OnHonverCollisions.AddListener(() => fur.OnFurTrigger(trigger));
-            trigger.OnHonverCollisions.AddListener(() => forceps.OnFurTrigger(trigger));
+            ToolForceps forceps = Station.Forceps(t, trigger);
             forceps.OnTriggerAction.AddListener(face.InsertSad);
             Watch(trigger, face);
             return t;
@@ -235,13 +204,8 @@ namespace Host
         static StationTool Bubble(RectTransform page, GameSceneManager manager, Image hand)
         {
             StationTool t = Station.Tool(page, "Bubble", -240);
-            BubbleTool bubble = t.Add<BubbleTool>(manager);
-            bubble._hand = hand;
-            // The scene's own check data until the model's is linked.
-            bubble._checkData = ScriptableObject.CreateInstance<ScribbleCheckData>();
-            bubble._bubblePrefab = Resources.Load<GameObject>(BubblePrefab).transform;
-            ToolBottleWithCap bottle = t.Image.gameObject.AddComponent<ToolBottleWithCap>();
-            bottle._cap = t.Part("Cap", 0, 60, 60, 30).rectTransform;
+            BubbleTool bubble = Station.Bubble(t, manager, hand, BubblePrefab);
+            ToolBottleWithCap bottle = Bottle(t);
             bubble.OnToolStart.AddListener(() => bottle.SetBottleUsing(true));
             bubble.OnToolEnd.AddListener(() => bottle.SetBottleUsing(false));
             return t;
@@ -250,11 +214,9 @@ namespace Host
         static StationTool Shaver(RectTransform page, GameSceneManager manager, ModelEmotion face, BeardCanvasController canvas, BubbleTool bubble)
         {
             StationTool t = Station.Tool(page, "Shaver", 0);
-            Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 1);
-            CollisionTriggerTool trigger = Trigger(t, manager, 2);
-            BubbleCleanTool clean = t.Add<BubbleCleanTool>(manager);
-            clean._bubbleTools = new BubbleTool[] { bubble };
-            clean._painterCanvas = new RenderTexturePainter[0];
+            Station.Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 1);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 2);
+            BubbleCleanTool clean = Station.Clean(t, manager, bubble, 0);
             ToolScar scar = t.Root.AddComponent<ToolScar>();
             scar._isShow = true;
             trigger.OnHonverCollisions.AddListener(() => scar.OnScarTrigger(trigger));
@@ -269,17 +231,13 @@ namespace Host
         static StationTool Scraper(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "Scraper", 240);
-            Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 3);
-            CollisionTriggerTool trigger = Trigger(t, manager, 3);
+            Station.Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Erase, 3);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 3);
             ToolBeardMessy messy = t.Root.AddComponent<ToolBeardMessy>();
             ToolScar scar = t.Root.AddComponent<ToolScar>();
-            ToolScraper scraper = t.Root.AddComponent<ToolScraper>();
-            scraper._handle = t.Part("Handle", 0, -30, 30, 80).rectTransform;
-            scraper._blade = t.Part("Blade", 0, 30, 80, 20).rectTransform;
             trigger.OnHonverCollisions.AddListener(() => messy.OnMessyTrigger(trigger));
             trigger.OnHonverCollisions.AddListener(() => scar.OnScarTrigger(trigger));
-            trigger.OnToolStart.AddListener(() => scraper.SetUse(true));
-            trigger.OnToolEnd.AddListener(() => scraper.SetUse(false));
+            Station.Scraper(t, trigger);
             Watch(trigger, face);
             return t;
         }
@@ -287,13 +245,7 @@ namespace Host
         static StationTool Woundplast(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "Woundplast", -270);
-            CollisionTriggerTool trigger = Trigger(t, manager, 1);
-            ToolFixScar fix = t.Root.AddComponent<ToolFixScar>();
-            fix._prefabBandAid = Resources.Load<GameObject>(BandAidPrefab);
-            trigger.OnHonverCollisions.AddListener(() => fix.OnScarTrigger(trigger));
-            // The plaster in hand, hidden once stuck on, is shown again for the next one.
-            Image plaster = t.Image;
-            trigger.OnToolEnd.AddListener(() => plaster.enabled = true);
+            CollisionTriggerTool trigger = Station.Woundplast(t, manager, BandAidPrefab);
             trigger.OnToolEnd.AddListener(() => face.SetShowHappy(true));
             return t;
         }
@@ -301,11 +253,10 @@ namespace Host
         static StationTool Unguent(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "Unguent", -90);
-            CollisionTriggerTool trigger = Trigger(t, manager, 1);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 1);
             ToolFixRed fix = t.Root.AddComponent<ToolFixRed>();
             fix._prefabCream = Resources.Load<GameObject>(CreamPrefab);
-            ToolBottleWithCap bottle = t.Image.gameObject.AddComponent<ToolBottleWithCap>();
-            bottle._cap = t.Part("Cap", 0, 60, 60, 30).rectTransform;
+            ToolBottleWithCap bottle = Bottle(t);
             trigger.OnHonverCollisions.AddListener(() => fix.OnRedTrigger(trigger));
             trigger.OnToolStart.AddListener(() => bottle.SetCreamBottleUsing(true));
             trigger.OnToolEnd.AddListener(() => bottle.SetCreamBottleUsing(false));
@@ -316,13 +267,12 @@ namespace Host
         static StationTool AfterShave(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "AfterShave", 90);
-            CollisionTriggerTool trigger = Trigger(t, manager, 2);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 2);
             // One splash of lotion a drag.
             trigger._isSendHoverEventOnce = true;
             ToolAfterShave lotion = t.Root.AddComponent<ToolAfterShave>();
             lotion._prefabCream = Resources.Load<GameObject>(CreamPrefab);
-            ToolBottleWithCap bottle = t.Image.gameObject.AddComponent<ToolBottleWithCap>();
-            bottle._cap = t.Part("Cap", 0, 60, 60, 30).rectTransform;
+            ToolBottleWithCap bottle = Bottle(t);
             trigger.OnHonverCollisions.AddListener(() => lotion.OnAreaTrigger(trigger));
             trigger.OnToolStart.AddListener(() => bottle.SetBottleUsing(true));
             trigger.OnToolEnd.AddListener(() => bottle.SetBottleUsing(false));
@@ -333,10 +283,10 @@ namespace Host
         static StationTool GrowBeard(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "GrowBeard", 270);
-            ScribbleTool scribble = Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Scribble, 3);
+            ScribbleTool scribble = Station.Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Scribble, 3);
             // What it grows back stays when the page is left.
             scribble._isKeepStatus = true;
-            CollisionTriggerTool trigger = Trigger(t, manager, 4);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 4);
             ToolBeardMessy messy = t.Root.AddComponent<ToolBeardMessy>();
             messy._isCut = false;
             ToolBeardFur fur = t.Root.AddComponent<ToolBeardFur>();

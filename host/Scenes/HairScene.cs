@@ -48,19 +48,12 @@ namespace Host
             Station.Painter(front, "MainPainter", 0, 0, true).GetComponent<SpriteRenderer>().enabled = false;
             Station.Painter(front, "TempPainter", 0, 0, false);
 
-            Locks(hair, "Messy", "MessyHair", new Vector2(0.3f, 0.3f),
+            Station.Marks(hair, "Messy", "MessyHair", 0.3f, 0.3f,
                 new Vector2(-0.9f, -0.5f), new Vector2(-0.4f, 0.6f), new Vector2(0.4f, 0.6f), new Vector2(0.9f, -0.5f));
-            Locks(hair, "Side", "SideHair", new Vector2(0.4f, 0.8f), new Vector2(-1.4f, -0.9f), new Vector2(1.4f, -0.9f));
+            Station.Marks(hair, "Side", "SideHair", 0.4f, 0.8f, new Vector2(-1.4f, -0.9f), new Vector2(1.4f, -0.9f));
 
             Station.BubbleContainer(hair, 0, 0, new Vector2(30, 30), new Vector2(-1f, -0.6f), new Vector2(1f, 0.6f), new Vector2(0.4f, 0.4f));
             Station.FaceParts(root, 0, 0.3f);
-        }
-
-        static void Locks(GameObject hair, string group, string tag, Vector2 size, params Vector2[] places)
-        {
-            GameObject container = Build.Go(group, hair);
-            for (int i = 0; i < places.Length; i++)
-                Build.Sprite(container, group + i, places[i].x, places[i].y, tag, size.x, size.y);
         }
 
         static void BuildScene()
@@ -84,8 +77,7 @@ namespace Host
             ButtonManager menu = Build.Menu(bench.TopLeft.gameObject, manager, 0, 0);
 
             // Page 0: wash.
-            Image hand = Build.Image(canvas.gameObject, "Hand", 0, 0, 100, 100);
-            hand.gameObject.SetActive(false);
+            Image hand = Station.Hidden(canvas.gameObject, "Hand", 0, 0);
             StationTool shampoo = Shampoo(bench.Pages[0], manager, hand);
             StationTool shower = Shower(bench.Pages[0], manager, face, shampoo.Root.GetComponent<BubbleTool>());
             // Page 1: dry.
@@ -152,23 +144,19 @@ namespace Host
             tool.OnToolEnd.AddListener(() => face.SetShowEyeMove(false));
         }
 
-        static CollisionTriggerTool Trigger(StationTool t, GameSceneManager manager, int containers)
+        /// <summary>Hands the trigger's hovering over the hair, and its leaving it, to the tool's handlers.</summary>
+        static void HairArea(CollisionTriggerTool trigger, System.Action<CollisionTriggerTool> over, UnityEngine.Events.UnityAction outOf)
         {
-            CollisionTriggerTool tool = t.Add<CollisionTriggerTool>(manager);
-            tool._arrayCollidersContainer = new Transform[containers];
-            return tool;
+            trigger.OnHonverCollisions.AddListener(() => over(trigger));
+            trigger.OnHonverOutCollisions.AddListener(outOf);
         }
 
         /// <summary>Shampoo: a tap takes it up, then the hand foams the hair where the finger moves.</summary>
         static StationTool Shampoo(RectTransform page, GameSceneManager manager, Image hand)
         {
             StationTool t = Station.Tool(page, "Shampoo", -200);
-            BubbleTool bubble = t.Add<BubbleTool>(manager);
-            bubble._hand = hand;
-            bubble._bubblePrefab = Resources.Load<GameObject>(BubblePrefab).transform;
+            BubbleTool bubble = Station.Bubble(t, manager, hand, BubblePrefab);
             bubble._randomScale = 0.1f;
-            // The scene holds check data of its own until the model's is linked.
-            bubble._checkData = ScriptableObject.CreateInstance<ScribbleCheckData>();
             return t;
         }
 
@@ -176,15 +164,12 @@ namespace Host
         static StationTool Shower(RectTransform page, GameSceneManager manager, ModelEmotion face, BubbleTool shampoo)
         {
             StationTool t = Station.Tool(page, "Shower", 200);
-            CollisionTriggerTool trigger = Trigger(t, manager, 0);
-            BubbleCleanTool clean = t.Add<BubbleCleanTool>(manager);
-            clean._bubbleTools = new BubbleTool[] { shampoo };
-            clean._painterCanvas = new RenderTexturePainter[0];
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 0);
+            BubbleCleanTool clean = Station.Clean(t, manager, shampoo, 0);
             clean._cleanRadius = 0.5f;
             ToolHairWet wet = t.Root.AddComponent<ToolHairWet>();
             wet._targetTriggerTime = ShowerTime;
-            trigger.OnHonverCollisions.AddListener(() => wet.OnHairAreaTrigger(trigger));
-            trigger.OnHonverOutCollisions.AddListener(wet.OnHairAreaOutTrigger);
+            HairArea(trigger, wet.OnHairAreaTrigger, wet.OnHairAreaOutTrigger);
             clean.OnCleanDone.AddListener(() => face.SetShowHappy(true));
             wet.OnTriggerDone.AddListener(() => face.SetShowHappy(true));
             EyesWhileUsed(trigger, face);
@@ -195,13 +180,12 @@ namespace Host
         static StationTool Dryer(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "HairDryer", 0);
-            CollisionTriggerTool trigger = Trigger(t, manager, 0);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 0);
             ToolHairDryer dryer = t.Root.AddComponent<ToolHairDryer>();
             dryer._targetTriggerTime = DryerTime;
             dryer._effect = t.Part("Effect", 0, 90, 80, 60);
             dryer._effect.enabled = false;
-            trigger.OnHonverCollisions.AddListener(() => dryer.OnHairAreaTrigger(trigger));
-            trigger.OnHonverOutCollisions.AddListener(dryer.OnHairAreaOutTrigger);
+            HairArea(trigger, dryer.OnHairAreaTrigger, dryer.OnHairAreaOutTrigger);
             trigger.OnToolStart.AddListener(() => dryer.SetEffectShow(true));
             trigger.OnToolEnd.AddListener(() => dryer.SetEffectShow(false));
             dryer.OnTriggerDone.AddListener(() => face.SetShowHappy(true));
@@ -213,11 +197,10 @@ namespace Host
         static StationTool Comb(RectTransform page, GameSceneManager manager, ModelEmotion face, HairCanvasController canvas)
         {
             StationTool t = Station.Tool(page, "Comb", -240);
-            CollisionTriggerTool trigger = Trigger(t, manager, 0);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 0);
             ToolComb comb = t.Root.AddComponent<ToolComb>();
             comb._targetTriggerTime = CombTime;
-            trigger.OnHonverCollisions.AddListener(() => comb.OnHairAreaTrigger(trigger));
-            trigger.OnHonverOutCollisions.AddListener(comb.OnHairAreaOutTrigger);
+            HairArea(trigger, comb.OnHairAreaTrigger, comb.OnHairAreaOutTrigger);
             // Letting go of the comb leaves the hair as well.
             trigger.OnToolEnd.AddListener(comb.OnHairAreaOutTrigger);
             comb.OnTriggerDone.AddListener(() => canvas.SetDyeEnabled(true));
@@ -229,15 +212,10 @@ namespace Host
         static StationTool Scissors(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "Scissors", 0);
-            CollisionTriggerTool trigger = Trigger(t, manager, 1);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 1);
             ToolHairMessy messy = t.Root.AddComponent<ToolHairMessy>();
-            ToolScissors scissors = t.Root.AddComponent<ToolScissors>();
-            scissors._left = t.Part("Left", -20, 0).rectTransform;
-            scissors._right = t.Part("Right", 20, 0).rectTransform;
             trigger.OnHonverCollisions.AddListener(() => messy.OnMessyTrigger(trigger));
-            trigger.OnHonverCollisions.AddListener(() => scissors.OnMessyTrigger(trigger));
-            trigger.OnToolStart.AddListener(() => scissors.SetPickup(true));
-            trigger.OnToolEnd.AddListener(() => scissors.SetPickup(false));
+            Station.Scissors(t, trigger);
             EyesWhileUsed(trigger, face);
             return t;
         }
@@ -245,16 +223,12 @@ namespace Host
         static StationTool Scraper(RectTransform page, GameSceneManager manager, ModelEmotion face)
         {
             StationTool t = Station.Tool(page, "Scraper", 240);
-            CollisionTriggerTool trigger = Trigger(t, manager, 1);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 1);
             ToolHairSide side = t.Root.AddComponent<ToolHairSide>();
-            ToolScraper scraper = t.Root.AddComponent<ToolScraper>();
-            scraper._handle = t.Part("Handle", 0, -30, 30, 80).rectTransform;
-            scraper._blade = t.Part("Blade", 0, 30, 80, 20).rectTransform;
             trigger.OnHonverCollisions.AddListener(() => side.OnHairSideTrigger(trigger));
             // The blade on the side hurts; the eyes are left to show it.
             trigger.OnHonverCollisions.AddListener(face.InsertSad);
-            trigger.OnToolStart.AddListener(() => scraper.SetUse(true));
-            trigger.OnToolEnd.AddListener(() => scraper.SetUse(false));
+            Station.Scraper(t, trigger);
             return t;
         }
 
@@ -262,10 +236,7 @@ namespace Host
         static StationTool Dye(RectTransform page, string name, int index, float x, GameSceneManager manager, ModelEmotion face, HairDye hairDye)
         {
             StationTool t = Station.Tool(page, name, x);
-            ScribbleTool scribble = t.Add<ScribbleTool>(manager);
-            scribble._scribbleMode = ScribbleTool.ScribbleMode.DragTool;
-            scribble._scribbleType = ScribbleTool.ScribbleType.Replace;
-            scribble._arrayPainter = new RenderTexturePainter[2];
+            ScribbleTool scribble = Station.Scribble<ScribbleTool>(t, manager, ScribbleTool.ScribbleType.Replace, 2);
             // The dyed hair stays when the page is left.
             scribble._isKeepStatus = true;
             ToolDye dye = t.Root.AddComponent<ToolDye>();

@@ -34,12 +34,7 @@ namespace Host
             Resources.RegisterPrefab("LegModel/LegBoy", root => BuildModel(root, BoyHairs));
             Resources.RegisterPrefab("LegModel/LegGirl", root => BuildModel(root, GirlHairs));
             Station.SpritePrefab(BubblePrefab, 0.2f);
-            Resources.RegisterPrefab(BandAidPrefab, root =>
-            {
-                Build.Sprite(root, "Normal");
-                Build.Sprite(root, "Flip");
-                root.transform.localScale = new Vector3(0.15f, 0.15f, 1);
-            });
+            Station.BandAidPrefab(BandAidPrefab, 0.15f);
             // The wax strip: four frames of it going on and coming off.
             Resources.RegisterPrefab(PaperPrefab, root =>
             {
@@ -78,12 +73,8 @@ namespace Host
 
         static void Marks(GameObject model, string group, string tag, float scale, Vector2[] places)
         {
-            GameObject container = Build.Go(group, model);
-            for (int i = 0; i < places.Length; i++)
-            {
-                SpriteRenderer sr = Build.Sprite(container, group + i, places[i].x, places[i].y, tag, 2.56f, 2.56f);
+            foreach (SpriteRenderer sr in Station.Marks(model, group, tag, 2.56f, 2.56f, places))
                 sr.transform.localScale = new Vector3(scale, scale, 1);
-            }
         }
 
         static void BuildScene()
@@ -108,7 +99,7 @@ namespace Host
             GameObject toolBlock = Build.Image(canvas.gameObject, "ToolBlockLayer", 0, 0, Screen.width, Screen.height).gameObject;
             toolBlock.GetComponent<Image>().color = new Color(0, 0, 0, 0);
             toolBlock.SetActive(false);
-            Image hand = Hidden(canvas.gameObject, "Hand", 0, 180);
+            Image hand = Station.Hidden(canvas.gameObject, "Hand", 0, 180);
 
             // Page 0: washing.
             StationTool soap = Soap(bench.Pages[0], manager, hand);
@@ -166,41 +157,20 @@ namespace Host
             manager._listPreLoadTexture = Build.Preload("", "", "", "", "", "", "Beard/UI/panel.png");
         }
 
-        static Image Hidden(GameObject parent, string name, float x, float y, float w = 100, float h = 100)
-        {
-            Image img = Build.Image(parent, name, x, y, w, h);
-            img.gameObject.SetActive(false);
-            return img;
-        }
-
         static StationTool Scribble(RectTransform page, string name, float x, GameSceneManager manager, ScribbleTool.ScribbleType type, int painters)
         {
             StationTool t = Station.Tool(page, name, x);
-            ScribbleTool tool = t.Add<ScribbleTool>(manager);
-            tool._scribbleMode = ScribbleTool.ScribbleMode.DragTool;
-            tool._scribbleType = type;
-            tool._arrayPainter = new RenderTexturePainter[painters];
+            Station.Scribble<ScribbleTool>(t, manager, type, painters);
             return t;
-        }
-
-        static CollisionTriggerTool Trigger(StationTool t, GameSceneManager manager)
-        {
-            CollisionTriggerTool tool = t.Add<CollisionTriggerTool>(manager);
-            tool._arrayCollidersContainer = new Transform[1];
-            return tool;
         }
 
         /// <summary>Soap: a tap takes it up, then the hand lathers the leg where the finger moves.</summary>
         static StationTool Soap(RectTransform page, GameSceneManager manager, Image hand)
         {
             StationTool t = Station.Tool(page, "Soap", -270);
-            BubbleTool bubble = t.Add<BubbleTool>(manager);
-            bubble._hand = hand;
-            bubble._bubblePrefab = Resources.Load<GameObject>(BubblePrefab).transform;
+            BubbleTool bubble = Station.Bubble(t, manager, hand, BubblePrefab);
             bubble._randomOffset = 0.1f;
             bubble._randomScale = 0.05f;
-            // The scene holds check data of its own until the model's is linked.
-            bubble._checkData = ScriptableObject.CreateInstance<ScribbleCheckData>();
             return t;
         }
 
@@ -208,16 +178,13 @@ namespace Host
         static StationTool Scrub(RectTransform page, GameSceneManager manager, GameObject canvas, GameObject block)
         {
             StationTool t = Station.Tool(page, "Scrub", -90);
-            TanTool tan = t.Add<TanTool>(manager);
-            tan._scribbleMode = ScribbleTool.ScribbleMode.MoveFinger;
-            tan._scribbleType = ScribbleTool.ScribbleType.Scribble;
-            tan._arrayPainter = new RenderTexturePainter[1];
+            TanTool tan = Station.Scribble<TanTool>(t, manager, ScribbleTool.ScribbleType.Scribble, 1, ScribbleTool.ScribbleMode.MoveFinger);
             // Laid out for a 1136 high screen: TanTool lifts it onto the leg (canvas y 180) on this one.
-            tan._finger = Hidden(canvas, "ScrubFinger", 0, 180 - (Screen.height - 1136));
+            tan._finger = Station.Hidden(canvas, "ScrubFinger", 0, 180 - (Screen.height - 1136));
             tan._bottle = t.Image;
             tan._bottleSqueeze = t.Part("Squeeze").gameObject;
             tan._bottleSqueeze.SetActive(false);
-            tan._liquid = Hidden(canvas, "ScrubLiquid", 0, 200, 60, 60).gameObject;
+            tan._liquid = Station.Hidden(canvas, "ScrubLiquid", 0, 200, 60, 60).gameObject;
             tan._blockLayer = block;
             return t;
         }
@@ -226,9 +193,7 @@ namespace Host
         static StationTool Shower(RectTransform page, GameSceneManager manager, BubbleTool soap, LegViewController view)
         {
             StationTool t = Station.Tool(page, "Shower", 90);
-            BubbleCleanTool clean = t.Add<BubbleCleanTool>(manager);
-            clean._bubbleTools = new BubbleTool[] { soap };
-            clean._painterCanvas = new RenderTexturePainter[2];
+            BubbleCleanTool clean = Station.Clean(t, manager, soap, 2);
             clean._cleanRadius = 0.5f;
             clean.OnCleanDone.AddListener(view.ShowWater);
             return t;
@@ -238,11 +203,7 @@ namespace Host
         static StationTool ElectricShaver(RectTransform page, GameSceneManager manager)
         {
             StationTool t = Scribble(page, "ElectricShaver", -150, manager, ScribbleTool.ScribbleType.Erase, 1);
-            ScribbleTool scribble = t.Root.GetComponent<ScribbleTool>();
-            ToolElectricShaver shaver = t.Root.AddComponent<ToolElectricShaver>();
-            shaver._shaver = t.Part("Shaver", 0, 20).rectTransform;
-            scribble.OnToolStart.AddListener(() => shaver.SetShock(true));
-            scribble.OnToolEnd.AddListener(() => shaver.SetShock(false));
+            Station.ElectricShaver(t, t.Root.GetComponent<ScribbleTool>());
             return t;
         }
 
@@ -250,14 +211,10 @@ namespace Host
         static StationTool Forceps(RectTransform page, GameSceneManager manager)
         {
             StationTool t = Station.Tool(page, "Forceps", 150);
-            CollisionTriggerTool trigger = Trigger(t, manager);
+            CollisionTriggerTool trigger = Station.Trigger(t, manager, 1);
             ToolLegMessy messy = t.Root.AddComponent<ToolLegMessy>();
-            ToolForceps forceps = t.Root.AddComponent<ToolForceps>();
-            forceps._state1 = t.Part("State1");
-            forceps._state2 = t.Part("State2");
-            forceps._state2.enabled = false;
             trigger.OnHonverCollisions.AddListener(() => messy.OnMessyTrigger(trigger));
-            trigger.OnHonverCollisions.AddListener(() => forceps.OnFurTrigger(trigger));
+            Station.Forceps(t, trigger);
             return t;
         }
 
@@ -276,12 +233,7 @@ namespace Host
         static StationTool Woundplast(RectTransform page, GameSceneManager manager)
         {
             StationTool t = Station.Tool(page, "Woundplast", 200);
-            CollisionTriggerTool trigger = Trigger(t, manager);
-            ToolFixScar fix = t.Root.AddComponent<ToolFixScar>();
-            fix._prefabBandAid = Resources.Load<GameObject>(BandAidPrefab);
-            trigger.OnHonverCollisions.AddListener(() => fix.OnScarTrigger(trigger));
-            Image plaster = t.Image;
-            trigger.OnToolEnd.AddListener(() => plaster.enabled = true);
+            Station.Woundplast(t, manager, BandAidPrefab);
             return t;
         }
 
@@ -289,11 +241,8 @@ namespace Host
         static StationTool Lotion(RectTransform page, GameSceneManager manager, GameObject canvas, GameObject block)
         {
             StationTool t = Station.Tool(page, "Lotion", 0);
-            ToolLegLotion lotion = t.Add<ToolLegLotion>(manager);
-            lotion._scribbleMode = ScribbleTool.ScribbleMode.MoveFinger;
-            lotion._scribbleType = ScribbleTool.ScribbleType.Scribble;
-            lotion._arrayPainter = new RenderTexturePainter[1];
-            lotion._finger = Hidden(canvas, "LotionFinger", 0, 180);
+            ToolLegLotion lotion = Station.Scribble<ToolLegLotion>(t, manager, ScribbleTool.ScribbleType.Scribble, 1, ScribbleTool.ScribbleMode.MoveFinger);
+            lotion._finger = Station.Hidden(canvas, "LotionFinger", 0, 180);
             lotion._fingerStartPos = Build.Go("LotionFingerStart", canvas, 250, -150).transform as RectTransform;
             lotion._bottle = t.Image;
             lotion._liquid = Build.Image(canvas, "LotionLiquid", 0, 200, 60, 60);

@@ -20,10 +20,7 @@ namespace Host
 
         static void Make()
         {
-            Build.SceneBasics();
-            SceneMapManager map = Build.Go("SceneMapManager").AddComponent<SceneMapManager>();
-            map._listPreLoadTexture = Build.Preload("Map/Art/Bg/bg.png");
-            map._bgMusic = Build.Clip(Sounds.Music);
+            SceneMapManager map = Station.FrontManager<SceneMapManager>("SceneMapManager", "Map/Art/Bg/bg.png");
 
             GameObject layer = Build.Go("MapLayer");
             map._mapLayer = layer;

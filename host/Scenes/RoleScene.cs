@@ -22,10 +22,7 @@ namespace Host
 
         static void Make()
         {
-            Build.SceneBasics();
-            SceneRoleManager role = Build.Go("SceneRoleManager").AddComponent<SceneRoleManager>();
-            role._listPreLoadTexture = Build.Preload("Role/Art/Bg/cover.png");
-            role._bgMusic = Build.Clip(Sounds.Music);
+            SceneRoleManager role = Station.FrontManager<SceneRoleManager>("SceneRoleManager", "Role/Art/Bg/cover.png");
             role._circleClip = Build.Clip(Sounds.Circle);
 
             role._cover = Build.Sprite(null, "Cover");

@@ -157,6 +157,14 @@ namespace Host
             return img;
         }
 
+        /// <summary>An image hidden until its tool shows it (the hand, fingers).</summary>
+        public static Image Hidden(GameObject parent, string name, float x, float y, float w = 100, float h = 100)
+        {
+            Image img = Build.Image(parent, name, x, y, w, h);
+            img.gameObject.SetActive(false);
+            return img;
+        }
+
         /// <summary>The finish button in the right corner, calling the manager's GoNextScene.</summary>
         public static Button Finish(StationBench bench, UnityAction goNext)
         {
@@ -219,6 +227,29 @@ namespace Host
             return go.transform;
         }
 
+        /// <summary>A group of tagged sprites with box colliders of w by h, named group0, group1, ... at the places.</summary>
+        public static SpriteRenderer[] Marks(GameObject parent, string group, string tag, float w, float h, params Vector2[] places)
+        {
+            GameObject container = Build.Go(group, parent);
+            SpriteRenderer[] marks = new SpriteRenderer[places.Length];
+            for (int i = 0; i < places.Length; i++)
+                marks[i] = Build.Sprite(container, group + i, places[i].x, places[i].y, tag, w, h);
+            return marks;
+        }
+
+        /// <summary>
+        /// The start of a front scene (map, role): the scene basics, then its manager on a game object
+        /// of the given name, preloading the background, with the music.
+        /// </summary>
+        public static T FrontManager<T>(string name, string background) where T : BaseSceneManager
+        {
+            Build.SceneBasics();
+            T manager = Build.Go(name).AddComponent<T>();
+            manager._listPreLoadTexture = Build.Preload(background);
+            manager._bgMusic = Build.Clip(Sounds.Music);
+            return manager;
+        }
+
         /// <summary>Registers a prefab that is one blank sprite (bubbles, creams, plasters the scene files point at).</summary>
         public static void SpritePrefab(string path, float scale = 1)
         {
@@ -227,6 +258,117 @@ namespace Host
                 root.AddComponent<SpriteRenderer>().sprite = Build.Blank;
                 root.transform.localScale = new Vector3(scale, scale, 1);
             });
+        }
+
+        /// <summary>Registers the band-aid the woundplast sticks on: its "Normal" and "Flip" sprites.</summary>
+        public static void BandAidPrefab(string path, float scale)
+        {
+            Resources.RegisterPrefab(path, root =>
+            {
+                Build.Sprite(root, "Normal");
+                Build.Sprite(root, "Flip");
+                root.transform.localScale = new Vector3(scale, scale, 1);
+            });
+        }
+
+        /// <summary>A CollisionTriggerTool on the tool, with room for the given number of collider containers.</summary>
+        public static CollisionTriggerTool Trigger(StationTool t, GameSceneManager manager, int containers)
+        {
+            CollisionTriggerTool tool = t.Add<CollisionTriggerTool>(manager);
+            tool._arrayCollidersContainer = new Transform[containers];
+            return tool;
+        }
+
+        /// <summary>A ScribbleTool (or subclass) on the tool, with room for the given number of painters.</summary>
+        public static T Scribble<T>(StationTool t, GameSceneManager manager, ScribbleTool.ScribbleType type, int painters,
+            ScribbleTool.ScribbleMode mode = ScribbleTool.ScribbleMode.DragTool) where T : ScribbleTool
+        {
+            T tool = t.Add<T>(manager);
+            tool._scribbleMode = mode;
+            tool._scribbleType = type;
+            tool._arrayPainter = new RenderTexturePainter[painters];
+            return tool;
+        }
+
+        /// <summary>
+        /// A BubbleTool on the tool: a tap takes it up, then the hand foams where the finger moves. The
+        /// scene holds check data of its own until the model's is linked.
+        /// </summary>
+        public static BubbleTool Bubble(StationTool t, GameSceneManager manager, Image hand, string bubblePrefab)
+        {
+            BubbleTool bubble = t.Add<BubbleTool>(manager);
+            bubble._hand = hand;
+            bubble._bubblePrefab = Resources.Load<GameObject>(bubblePrefab).transform;
+            bubble._checkData = ScriptableObject.CreateInstance<ScribbleCheckData>();
+            return bubble;
+        }
+
+        /// <summary>A BubbleCleanTool on the tool that rinses the bubble tool's foam, with room for the given number of painters.</summary>
+        public static BubbleCleanTool Clean(StationTool t, GameSceneManager manager, BubbleTool bubble, int painters)
+        {
+            BubbleCleanTool clean = t.Add<BubbleCleanTool>(manager);
+            clean._bubbleTools = new BubbleTool[] { bubble };
+            clean._painterCanvas = new RenderTexturePainter[painters];
+            return clean;
+        }
+
+        /// <summary>The shaking head of an electric shaver, shaking while the tool is used.</summary>
+        public static ToolElectricShaver ElectricShaver(StationTool t, BaseTool user)
+        {
+            ToolElectricShaver shaver = t.Root.AddComponent<ToolElectricShaver>();
+            shaver._shaver = t.Part("Shaver", 0, 20).rectTransform;
+            user.OnToolStart.AddListener(() => shaver.SetShock(true));
+            user.OnToolEnd.AddListener(() => shaver.SetShock(false));
+            return shaver;
+        }
+
+        /// <summary>The scissors' blades, snipping at what the trigger hovers and opening while held.</summary>
+        public static ToolScissors Scissors(StationTool t, CollisionTriggerTool trigger)
+        {
+            ToolScissors scissors = t.Root.AddComponent<ToolScissors>();
+            scissors._left = t.Part("Left", -20, 0).rectTransform;
+            scissors._right = t.Part("Right", 20, 0).rectTransform;
+            trigger.OnHonverCollisions.AddListener(() => scissors.OnMessyTrigger(trigger));
+            trigger.OnToolStart.AddListener(() => scissors.SetPickup(true));
+            trigger.OnToolEnd.AddListener(() => scissors.SetPickup(false));
+            return scissors;
+        }
+
+        /// <summary>The forceps' two states, snapping shut on what the trigger hovers.</summary>
+        public static ToolForceps Forceps(StationTool t, CollisionTriggerTool trigger)
+        {
+            ToolForceps forceps = t.Root.AddComponent<ToolForceps>();
+            forceps._state1 = t.Part("State1");
+            forceps._state2 = t.Part("State2");
+            forceps._state2.enabled = false;
+            trigger.OnHonverCollisions.AddListener(() => forceps.OnFurTrigger(trigger));
+            return forceps;
+        }
+
+        /// <summary>The scraper's handle and blade, in use while held.</summary>
+        public static ToolScraper Scraper(StationTool t, CollisionTriggerTool trigger)
+        {
+            ToolScraper scraper = t.Root.AddComponent<ToolScraper>();
+            scraper._handle = t.Part("Handle", 0, -30, 30, 80).rectTransform;
+            scraper._blade = t.Part("Blade", 0, 30, 80, 20).rectTransform;
+            trigger.OnToolStart.AddListener(() => scraper.SetUse(true));
+            trigger.OnToolEnd.AddListener(() => scraper.SetUse(false));
+            return scraper;
+        }
+
+        /// <summary>
+        /// The woundplast: covers a scar it touches with the band-aid prefab; the plaster in hand,
+        /// hidden once stuck on, is shown again for the next one. Returns its trigger.
+        /// </summary>
+        public static CollisionTriggerTool Woundplast(StationTool t, GameSceneManager manager, string bandAidPrefab)
+        {
+            CollisionTriggerTool trigger = Trigger(t, manager, 1);
+            ToolFixScar fix = t.Root.AddComponent<ToolFixScar>();
+            fix._prefabBandAid = Resources.Load<GameObject>(bandAidPrefab);
+            trigger.OnHonverCollisions.AddListener(() => fix.OnScarTrigger(trigger));
+            Image plaster = t.Image;
+            trigger.OnToolEnd.AddListener(() => plaster.enabled = true);
+            return trigger;
         }
     }
 }
