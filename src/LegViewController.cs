@@ -23,13 +23,11 @@ public class LegViewController : MonoBehaviour
     {
     }
 
-    /// <summary>
-    /// A role not listed gives "Leg/Art/Leg/.png".
-    /// </summary>
     public string GetLegPath()
     {
         var path = "Leg/Art/Leg/";
         if (GameManager.Instance.RoleIndex == GameManager.Role.KimKardashian ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber)
             path += "b_leg_w";
@@ -46,9 +44,10 @@ public class LegViewController : MonoBehaviour
     {
         var path = "Leg/Art/Mask/";
 
-        // The first four roles use the "b" mask set, every other role "g"; InitModel splits roles
-        // the same way.
+        // The boy roles use the "b" mask set, every other role "g"; InitModel splits roles the same
+        // way.
         if (GameManager.Instance.RoleIndex == GameManager.Role.KimKardashian ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber ||
             GameManager.Instance.RoleIndex == GameManager.Role.WillSmith)
@@ -63,6 +62,7 @@ public class LegViewController : MonoBehaviour
     {
         var path = "Leg/Art/Mask/";
         if (GameManager.Instance.RoleIndex == GameManager.Role.KimKardashian ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber ||
             GameManager.Instance.RoleIndex == GameManager.Role.WillSmith)
@@ -77,6 +77,7 @@ public class LegViewController : MonoBehaviour
     {
         var path = "Leg/Art/Mask/";
         if (GameManager.Instance.RoleIndex == GameManager.Role.KimKardashian ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber ||
             GameManager.Instance.RoleIndex == GameManager.Role.WillSmith)
@@ -91,6 +92,7 @@ public class LegViewController : MonoBehaviour
     {
         var path = "Leg/Art/Mask/";
         if (GameManager.Instance.RoleIndex == GameManager.Role.KimKardashian ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber ||
             GameManager.Instance.RoleIndex == GameManager.Role.WillSmith)
@@ -105,6 +107,7 @@ public class LegViewController : MonoBehaviour
     {
         var path = "Leg/Art/Mask/";
         if (GameManager.Instance.RoleIndex == GameManager.Role.KimKardashian ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber ||
             GameManager.Instance.RoleIndex == GameManager.Role.WillSmith)
@@ -119,6 +122,7 @@ public class LegViewController : MonoBehaviour
     {
         var path = "LegModel/";
         if (GameManager.Instance.RoleIndex == GameManager.Role.KimKardashian ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber ||
             GameManager.Instance.RoleIndex == GameManager.Role.WillSmith)

@@ -325,6 +325,7 @@ public class SceneLegManager : GameSceneManager
         // Picks the icon folder by role; the listed roles use white icons, all others black.
         var roleIconColor = "Black";
         if (GameManager.Instance.RoleIndex == GameManager.Role.Boy ||
+            GameManager.Instance.RoleIndex == GameManager.Role.DonaldTrump ||
             GameManager.Instance.RoleIndex == GameManager.Role.HarryStyles ||
             GameManager.Instance.RoleIndex == GameManager.Role.JustinBieber ||
             GameManager.Instance.RoleIndex == GameManager.Role.ScarlettJohansson)

@@ -74,7 +74,7 @@ public class TanTool : ScribbleTool {
         ResetPainter();
 
         Vector3 initBottlePosition = _bottle.transform.localPosition;
-        Vector3 initBottleScale = _bottle.transform.localScale;
+        Vector3 initBottleRotation = _bottle.transform.localEulerAngles;
 
         _squeezeAnimSequence = DOTween.Sequence();
 
@@ -96,7 +96,7 @@ public class TanTool : ScribbleTool {
             _bottleSqueeze.SetActive(false);
             _bottle.enabled = true;
         }).Append(_bottle.rectTransform.DOLocalMove(new Vector3(initBottlePosition.x, initBottlePosition.y, initBottlePosition.z), 0.6f).SetEase(Ease.InSine))
-        .Join(_bottle.rectTransform.DOLocalRotate(new Vector3(initBottleScale.x, initBottleScale.y, initBottleScale.z), 0.6f))
+        .Join(_bottle.rectTransform.DOLocalRotate(initBottleRotation, 0.6f))
         .AppendInterval(0.5f)
         .AppendCallback(() => {
             ShowFinger();

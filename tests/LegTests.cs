@@ -115,6 +115,14 @@ namespace Game.Tests
                 SceneLegManager girlManager = h.Get<SceneLegManager>("SceneLegManager");
                 Assert.NotNull(girlManager.GetCacheAsset("Leg/Icon/Black/Soap.png"));
                 Assert.Null(girlManager.GetCacheAsset("Leg/Icon/White/Soap.png"));
+
+                // Donald Trump is a boy role too.
+                h.Restart();
+                Enter(h, "DonaldTrump", false);
+                Assert.Equal("b_leg_w", h.Get<SpriteRenderer>(Boy + "/Leg").sprite.name);
+                Assert.Equal("b_wuzi", Layer(h, "Dirt").SourceTexture.name);
+                h.Run("wait 0.5");
+                Assert.NotNull(h.Get<SceneLegManager>("SceneLegManager").GetCacheAsset("Leg/Icon/White/Soap.png"));
             }
         }
 
@@ -157,7 +165,9 @@ namespace Game.Tests
                 Transform water = h.Find(Boy + "/Water").transform;
                 h.RunAll("tap " + Pages + "/Page0/Soap", "wait 0.6", "touch 384 1090 384 980 384 870 384 760 384 650");
                 Assert.Equal(8, h.Find(Boy + "/BubbleContainer").transform.childCount);
-                h.RunAll("tap " + Pages + "/Page0/Scrub", "wait 3.5", "touch 300 1000 450 900 300 800 450 700", "wait 1");
+                h.RunAll("tap " + Pages + "/Page0/Scrub", "wait 3.5");
+                Assert.Equal(0f, h.Find(Pages + "/Page0/Scrub/Image").transform.localEulerAngles.z, 2);
+                h.RunAll("touch 300 1000 450 900 300 800 450 700", "wait 1");
                 float scrub = Layer(h, "Scrub").Coverage;
                 Assert.True(scrub > 0.1f);
 

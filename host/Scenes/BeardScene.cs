@@ -75,6 +75,7 @@ namespace Host
             viewController._modelEmotion = face;
 
             Canvas canvas = Build.Canvas("Canvas");
+            view.AddComponent<Native2DLayerScaler>()._referenceCanvas = canvas.GetComponent<CanvasScaler>();
             BeardCanvasController canvasController = canvas.gameObject.AddComponent<BeardCanvasController>();
             StationBench bench = Station.Bench(canvas.gameObject, 3, canvasController.ChangePage);
 

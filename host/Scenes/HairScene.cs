@@ -71,6 +71,7 @@ namespace Host
             viewController._modelEmotion = face;
 
             Canvas canvas = Build.Canvas("Canvas");
+            view.AddComponent<Native2DLayerScaler>()._referenceCanvas = canvas.GetComponent<CanvasScaler>();
             HairCanvasController canvasController = canvas.gameObject.AddComponent<HairCanvasController>();
             StationBench bench = Station.Bench(canvas.gameObject, 4, canvasController.ChangePage);
 

@@ -89,6 +89,7 @@ namespace Host
             LegViewController viewController = view.AddComponent<LegViewController>();
 
             Canvas canvas = Build.Canvas("Canvas");
+            view.AddComponent<Native2DLayerScaler>()._referenceCanvas = canvas.GetComponent<CanvasScaler>();
             LegCanvasController canvasController = canvas.gameObject.AddComponent<LegCanvasController>();
             StationBench bench = Station.Bench(canvas.gameObject, 4, canvasController.ChangePage);
 

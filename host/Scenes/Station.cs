@@ -316,7 +316,7 @@ namespace Host
         public static ToolElectricShaver ElectricShaver(StationTool t, BaseTool user)
         {
             ToolElectricShaver shaver = t.Root.AddComponent<ToolElectricShaver>();
-            shaver._shaver = t.Part("Shaver", 0, 20).rectTransform;
+            shaver._shaver = t.Part("Shaver").rectTransform;
             user.OnToolStart.AddListener(() => shaver.SetShock(true));
             user.OnToolEnd.AddListener(() => shaver.SetShock(false));
             return shaver;
