@@ -12,7 +12,7 @@ public class BaseButton : MonoBehaviour
 	/// The key is fixed here, so changing _lockKey or _lockKeyPrefix after Start has no effect.
 	/// </summary>
 	void Start () {
-		if (string.IsNullOrEmpty (_lockKey)) 
+		if (string.IsNullOrEmpty (_lockKeyPrefix)) 
 		{
 			_lockKeyPrefix = "LockKey_";
 		}

@@ -331,7 +331,7 @@ public class BaseSceneManager : MonoBehaviour
     public void CleanCacheAsset()
     {
         // StreamingAssets objects were created at runtime, so they are destroyed. Resources
-        // objects are unloaded instead, except atlas sprites, which are destroyed.
+        // objects are unloaded instead.
         foreach (Asset asset in _dicCacheAsset.Values)
         {
             if (asset.path == AssetPath.StreamingAssets)
@@ -362,7 +362,7 @@ public class BaseSceneManager : MonoBehaviour
                     foreach (Sprite sprite in asset.sprites.Values)
                     {
                         if (null != sprite)
-                            DestroyImmediate(sprite);
+                            Resources.UnloadAsset(sprite);
                     }
                     asset.sprites = null;
                 }

@@ -615,10 +615,10 @@ public class BaseTool : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, 
         Sequence seq = DOTween.Sequence();
         // Bounces to full height, then half height, 0.1s per step, 0.4s in all; the shadow
         // sequence fades in step with it.
-        seq.Append(_imageDefault.rectTransform.DOLocalMoveY(defY + _jumpHeight, 0.1f));
-        seq.Append(_imageDefault.rectTransform.DOLocalMoveY(defY, 0.1f));
-        seq.Append(_imageDefault.rectTransform.DOLocalMoveY(defY + _jumpHeight / 2, 0.1f));
-        seq.Append(_imageDefault.rectTransform.DOLocalMoveY(defY, 0.1f));
+        seq.Append(_imageDefault.rectTransform.DOAnchorPosY(defY + _jumpHeight, 0.1f));
+        seq.Append(_imageDefault.rectTransform.DOAnchorPosY(defY, 0.1f));
+        seq.Append(_imageDefault.rectTransform.DOAnchorPosY(defY + _jumpHeight / 2, 0.1f));
+        seq.Append(_imageDefault.rectTransform.DOAnchorPosY(defY, 0.1f));
         seq.OnComplete(() =>
         {
             if (_drag)

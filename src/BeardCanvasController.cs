@@ -51,6 +51,7 @@ public class BeardCanvasController : MonoBehaviour
     public void ShowToolAnim() {
         // The block layer is cleared only after the slide-in finishes, so input stays blocked
         // during the 1 s move plus 0.1 s delay.
+        _pageViewBlockLayer.gameObject.SetActive(true);
         _pageView.DOAnchorPosX(0f, 1f, false).SetDelay(0.1f).SetEase(Ease.Linear).OnComplete(() =>
         {
 			_pageViewBlockLayer.gameObject.SetActive(false);

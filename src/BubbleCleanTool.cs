@@ -70,7 +70,7 @@ public class BubbleCleanTool : BaseTool
 		{
 			var tool = _bubbleTools [i];
 			int oldCount = tool.DicBubbleCount;
-			tool.RemoveBubble (_drag._triggerPosition.position, _cleanRadius);
+			tool.RemoveBubble ((null != _drag._triggerPosition ? _drag._triggerPosition : _drag._dragTarget).position, _cleanRadius);
 			if (oldCount > tool.DicBubbleCount)
 			{
 				isCheckPointEmpty = true;

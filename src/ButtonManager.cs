@@ -203,6 +203,7 @@ public class ButtonManager : MonoBehaviour
 	{
 		PlaySoundClick();
 		MenuClose();
+		OnReset.Invoke();
 	}
 
 	public void ShopOnClick()

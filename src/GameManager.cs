@@ -103,7 +103,7 @@ public class GameManager
 		}
 		GameObject obj = new GameObject ("AdBannerRect");
 		Image img = obj.AddComponent<Image> ();
-		img.color = new Color(255.0f, 0.0f, 0.0f, 200.0f);
+		img.color = new Color(1.0f, 0.0f, 0.0f, 200.0f / 255.0f);
 		obj.GetComponent<RectTransform> ().SetParent (canvas.GetComponent<RectTransform> ());
 		obj.GetComponent<RectTransform> ().sizeDelta = new Vector2 (768.0f, 100.0f);
 		obj.GetComponent<RectTransform> ().localPosition = new Vector3 (0.0f, 50.0f, 1.0f);

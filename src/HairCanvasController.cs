@@ -57,6 +57,7 @@ public class HairCanvasController : MonoBehaviour
     public void ShowToolAnim()
     {
         // The block layer stays active until the bench finishes sliding in at x=0, after 1.1s.
+        _pageViewBlockLayer.gameObject.SetActive(true);
         _pageView.DOAnchorPosX(0f, 1f).SetDelay(0.1f).SetEase(Ease.Linear)
             .OnComplete(() => { _pageViewBlockLayer.gameObject.SetActive(false); });
     }

@@ -35,6 +35,7 @@ public class LegCanvasController : MonoBehaviour
     /// </summary>
     public void ShowToolAnim()
     {
+        _pageViewBlockLayer.gameObject.SetActive(true);
         _pageView.DOAnchorPosX(0, 1)
             .SetDelay(0.1f)
             .SetEase(Ease.Linear)

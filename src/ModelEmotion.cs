@@ -197,6 +197,8 @@ public class ModelEmotion : MonoBehaviour
 			_targetEmotionStrings.Add(names[i]);
 		}
 
+		// A sad clip still queued goes with the old queue, so InsertSad may queue it again.
+		if(_listEmotionName.Contains(NAME_SAD)){ _isShowingSad = false; }
 		RefreshListIndex();
 	}
 

@@ -18,6 +18,7 @@ public class RoleModel : MonoBehaviour
     public string _selectAnim = "daxiao";
 
     List<int> _listIndex = new List<int>();
+    Sequence _delaySequence;
 
     void Start()
     {
@@ -50,6 +51,7 @@ public class RoleModel : MonoBehaviour
     void CallbackComplete(Spine.TrackEntry trackEntry)
     {
         Sequence mySequence = DOTween.Sequence();
+        _delaySequence = mySequence;
         mySequence.PrependInterval(2.3f);
         mySequence.AppendCallback(delegate
         {
@@ -79,9 +81,9 @@ public class RoleModel : MonoBehaviour
 
     public void SetState(bool isSelected)
     {
-        // Taking off the handler stops the random cycle; any 2.3 s delay already running still
-        // calls NextAnim once more.
+        // Taking off the handler and killing a 2.3 s delay still running stops the random cycle.
         _model.state.Complete -= CallbackComplete;
+        _delaySequence.Kill();
 
         string animName = isSelected ? _selectAnim : _normalAnim;
         _model.state.SetAnimation(0, animName, false);

@@ -85,6 +85,9 @@ public class SceneBeardManager : GameSceneManager {
 
         if (isAddAdEvent)
         {
+            // 清除之前绑定的事件
+            PluginManager.Instance.OnAdsShowHandler -= this.AdsShowHandler;
+            PluginManager.Instance.OnAdsRemoveHandler -= this.AdsRemoveHandler;
             PluginManager.Instance.OnAdsShowHandler += AdsShowHandler;
             PluginManager.Instance.OnAdsRemoveHandler += AdsRemoveHandler;
         }
@@ -132,10 +135,6 @@ public class SceneBeardManager : GameSceneManager {
     }
 
     public IEnumerator StartGame() {
-
-        // 清除之前绑定的事件
-        PluginManager.Instance.OnAdsShowHandler -= this.AdsShowHandler;
-        PluginManager.Instance.OnAdsRemoveHandler -= this.AdsRemoveHandler;
 
         // Waiting a frame lets the UI layout settle before the page views are built and moved.
         yield return new WaitForEndOfFrame();

@@ -80,7 +80,9 @@ public class SceneHairManager : GameSceneManager
 
         if (hasAds)
         {
-            // Pause and resume handlers are hooked only when ads are expected.
+            // Pause and resume handlers are hooked only when ads are expected, once each.
+            PluginManager.Instance.OnAdsShowHandler -= AdsShowHandler;
+            PluginManager.Instance.OnAdsRemoveHandler -= AdsRemoveHandler;
             PluginManager.Instance.OnAdsShowHandler += AdsShowHandler;
             PluginManager.Instance.OnAdsRemoveHandler += AdsRemoveHandler;
         }
@@ -116,11 +118,6 @@ public class SceneHairManager : GameSceneManager
 
     public IEnumerator StartGame()
     {
-        // StartGame drops both handlers right away, so only an ad event raised during this same
-        // frame can still change timeScale.
-        PluginManager.Instance.OnAdsShowHandler -= AdsShowHandler;
-        PluginManager.Instance.OnAdsRemoveHandler -= AdsRemoveHandler;
-
         yield return new WaitForEndOfFrame();
 
         SetTipActionIcon("Hair/Icon/{0}/Shampoo.png");

@@ -17,6 +17,7 @@ public class SceneHomeManager : GameSceneManager
     public Transform _btnFacebook;
     public Transform _btnShop;
     public Transform _btnMoreGame;
+    private float _moreGameY;
     public Transform _btnPlay;
     private Tweener _animPlay;
 
@@ -263,6 +264,7 @@ public class SceneHomeManager : GameSceneManager
     {
         yield return new WaitForSeconds(0.02f);
         _btnMoreGame.localPosition += new Vector3(0, 0.15f, 0);
+        _moreGameY = _btnMoreGame.localPosition.y;
         CheckHideShop();
     }
 
@@ -279,7 +281,7 @@ public class SceneHomeManager : GameSceneManager
     private void CheckHideShop()
     {
         // With no ads or everything unlocked, the bottom buttons drop to y 65, More Game moves
-        // down by 1.034 and the banner area is freed.
+        // to 1.034 below its place and the banner area is freed.
         if (UnlockManager.Instance.IsNoAdsUnlocked() || _lockItemHandler.IsAllUnlock())
         {
             for (var i = 0; i < _bottomBtns.Length; i++)
@@ -288,7 +290,7 @@ public class SceneHomeManager : GameSceneManager
                 item.DOAnchorPosY(65, 0.5f).SetEase(Ease.Linear);
             }
 
-            var moreGameY = _btnMoreGame.localPosition.y;
+            var moreGameY = _moreGameY;
             _btnMoreGame.DOLocalMoveY(moreGameY - 1.034f, 0.5f).SetEase(Ease.Linear);
             GameManager.Instance.RemoveAdBannerRect(_homeCanvas);
         }

@@ -108,11 +108,13 @@ public class SceneLegManager : GameSceneManager
             GameManager.IsFromMap = false;
         }
 
-        // Handlers are only attached when an ad may appear; PreStartGame detaches them again right
-        // after.
+        // Handlers are only attached when an ad may appear, once each; each detaches itself after
+        // its ad.
         if (isAdsUp)
         {
             //show cross square
+            PluginManager.Instance.OnAdsShowHandler -= AdsShowHandler;
+            PluginManager.Instance.OnAdsRemoveHandler -= AdsRemoveHandler;
             PluginManager.Instance.OnAdsShowHandler += AdsShowHandler;
             PluginManager.Instance.OnAdsRemoveHandler += AdsRemoveHandler;
         }
@@ -130,8 +132,6 @@ public class SceneLegManager : GameSceneManager
             _lockItemHandler.SetLevelLockActive(true);
         }
 
-        // Runs in the same call as the subscriptions above, so any ad shown later no longer
-        // reaches the pause handlers.
         PreStartGame();
     }
 
@@ -167,11 +167,6 @@ public class SceneLegManager : GameSceneManager
     
     private void PreStartGame()
     {
-        // Removing a handler that was never added is harmless, so this runs whether or not ads
-        // were flagged.
-        PluginManager.Instance.OnAdsShowHandler -= AdsShowHandler;
-        PluginManager.Instance.OnAdsRemoveHandler -= AdsRemoveHandler;
-
         // A locked level opens the mini shop instead of starting; StartGame then runs from an
         // unlock callback.
         if (!UnlockManager.Instance.IsLevelSceneUnlockedByVideo("SceneLeg"))

@@ -243,8 +243,8 @@ public class ScribbleTool : BaseTool
         if (!_isKeepStatus
             && _scribbleType != ScribbleType.Erase)
         {
-            StopCoroutine(FadeOutPaintCanvas());
-            StartCoroutine(FadeOutPaintCanvas());
+            StopCoroutine("FadeOutPaintCanvas");
+            StartCoroutine("FadeOutPaintCanvas");
         }
 
         DisableCurrentScribbleTool();
@@ -443,9 +443,10 @@ public class ScribbleTool : BaseTool
             Vector3 pressScreenPos = Camera.main.WorldToScreenPoint(dragTarget.position);
             foreach (RenderTexturePainter painter in _arrayPainter)
             {
+                var usePenTexture = painter._isUseVectorGraphic;
                 painter._isUseVectorGraphic = false;
                 painter.Drawing(pressScreenPos, null, true);
-                painter._isUseVectorGraphic = true;
+                painter._isUseVectorGraphic = usePenTexture;
             }
         }
 
@@ -645,6 +646,13 @@ public class ScribbleTool : BaseTool
 
             _onToolEnd.Invoke();
         }
+        else if (Input.GetMouseButtonUp(0))
+        {
+            foreach (RenderTexturePainter painter in _arrayPainter)
+            {
+                painter.EndDraw();
+            }
+        }
 #else
 
         if (Input.touchCount > 0
@@ -746,6 +754,13 @@ public class ScribbleTool : BaseTool
                     MouseButtonUpAction();
 
                     _onToolEnd.Invoke();
+                }
+                else
+                {
+                    foreach (RenderTexturePainter painter in _arrayPainter)
+                    {
+                        painter.EndDraw();
+                    }
                 }
             }
         }

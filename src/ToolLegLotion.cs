@@ -37,8 +37,8 @@ public class ToolLegLotion : ScribbleTool
         if (!_isCanClick)
             return;
 
-        // Locks clicks until ActionDone's finger hide completes, so the demo cannot restart
-        // midway.
+        // Locks clicks until the demo ends or ActionDone's finger hide completes, so the demo
+        // cannot restart midway.
         _isCanClick = false;
 
         //reset other tool
@@ -118,6 +118,7 @@ public class ToolLegLotion : ScribbleTool
         {
             _blockLayer.SetActive(false);
             _isStopFingerTouch = false;
+            _isCanClick = true;
         });
     }
 

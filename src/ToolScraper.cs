@@ -39,7 +39,7 @@ public class ToolScraper : MonoBehaviour
         else
         {
             anim.Append(_blade.DOAnchorPos(_markPos, 0.1f))
-                .Join(_blade.DORotate(_markRotate.eulerAngles, 0.1f));
+                .Join(_blade.DOLocalRotate(_markRotate.eulerAngles, 0.1f));
         }
         _animBlade = anim;
     }

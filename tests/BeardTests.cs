@@ -79,6 +79,12 @@ namespace Game.Tests
                 // A short swipe snaps back.
                 h.RunAll("drag " + Bench + "/PageView 400 170 350 170", "wait 1");
                 Assert.Equal(2, tools.CurrentPage);
+
+                // The bench is blocked while it slides in.
+                h.Get<BeardCanvasController>("Canvas").ShowToolAnim();
+                Assert.True(h.Find(Bench + "/BlockLayer").activeSelf);
+                h.Run("wait 1.2");
+                Assert.False(h.Find(Bench + "/BlockLayer").activeSelf);
             }
         }
 

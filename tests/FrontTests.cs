@@ -107,6 +107,16 @@ namespace Game.Tests
                 g.RunAll("tap RoleCanvas/Areas/WillSmith", "wait 3");
                 Assert.Equal(GameManager.Role.WillSmith, GameManager.Instance.RoleIndex);
                 Assert.Equal("SceneMap", g.Scene);
+
+                // A button's own key prefix is the one its unlock is looked up under.
+                UnlockManager.Instance.UnlockCharacterByVideo("Role_Extra");
+                GameObject extra = new GameObject("Extra");
+                extra.AddComponent<Button>();
+                BaseButton button = extra.AddComponent<BaseButton>();
+                button._lockKeyPrefix = "Role_";
+                button._itemLock = new GameObject("Lock");
+                g.Run("wait 0.05");
+                Assert.False(button.IsLock());
             }
         }
 
@@ -176,6 +186,12 @@ namespace Game.Tests
                 g.Run("tap " + V + "BtnShop");
                 Assert.NotNull(g.Find("ShopFull(Clone)"));
                 g.Run("tap ShopFull(Clone)/Panel/BtnClose");
+
+                ButtonManager menu = g.Get<ButtonManager>("HomeCanvas/Menu");
+                bool reset = false;
+                menu.OnReset.AddListener(() => reset = true);
+                menu.ResetOnClick();
+                Assert.True(reset);
 
                 g.RunAll("tap " + V + "BtnMap", "wait 3");
                 Assert.Equal("SceneMap", g.Scene);

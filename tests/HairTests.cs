@@ -116,7 +116,11 @@ namespace Game.Tests
             using (Harness g = new Harness())
             {
                 ToHair(g, false);
-                string log = g.RunAll("tap " + Shop + "BtnVideo", "wait 2");
+                // The video pauses the game until it ends.
+                string log = g.Run("tap " + Shop + "BtnVideo");
+                Assert.Equal(0f, Time.timeScale);
+                log += g.Run("wait 2");
+                Assert.Equal(1f, Time.timeScale);
                 Assert.Null(g.Find("ShopSimple(Clone)"));
                 Assert.False(g.Find("Canvas/Bottom/ToolBench/LevelLock").activeSelf);
                 Assert.False(g.Get<UGUIDrag>(B + "Page0/Shower").IsLock());
@@ -236,6 +240,13 @@ namespace Game.Tests
                 Transform pupil = g.Find("View/HarryStyles(Clone)/Eye/Pupil").transform;
                 g.Run("touch 700 1300 710 1300");
                 Assert.Equal(0.1f, pupil.localPosition.y, 3);
+
+                // A sad face dropped by a change of mood can be asked for again.
+                ModelEmotion face = g.Get<ModelEmotion>("View");
+                face.InsertSad();
+                face.SetShowEyeMove(false);
+                face.InsertSad();
+                Assert.Contains("[audio] play 4. Harry_Ouch", g.Run("wait 5"));
 
                 string log = g.RunAll(Page(2), "wait 1", Drag("Page2/Scraper", 624, " 384 700 244 812"), "wait 3");
                 Assert.Contains("[audio] play 4. Harry_Ouch", log);

@@ -177,6 +177,8 @@ namespace Game.Tests
                 Assert.InRange(left, 1, 7);
                 Assert.Equal(0f, water.localScale.x);
 
+                // Without a trigger point of its own the shower rinses where it is dragged.
+                h.Get<UGUIDrag>(Pages + "/Page0/Shower")._triggerPosition = null;
                 h.RunAll("drag " + Pages + "/Page0/Shower 474 170 474 300 384 980 384 650", "wait 1");
                 Assert.Equal(0, h.Find(Boy + "/BubbleContainer").transform.childCount);
                 Assert.Equal(1f, water.localScale.x);
@@ -204,12 +206,21 @@ namespace Game.Tests
 
                 RenderTexturePainter lotion = Layer(h, "Lotion");
                 Assert.Equal(0f, lotion.Coverage);
+                // Two presses without a move leave two dots, no line between them.
+                h.Run("touch 300 1000");
+                float dot = lotion.Coverage;
+                h.Run("touch 450 700");
+                Assert.InRange(lotion.Coverage, dot * 1.5f, dot * 2.5f);
                 h.Run("touch 300 1000 450 900 300 800 450 700");
                 Assert.True(lotion.Coverage > 0.1f);
                 h.Run("wait 0.4");
                 Assert.InRange(lotion.CanvasAlpha, 0.1f, 0.9f);
                 h.Run("wait 1");
                 Assert.False(lotion.IsInited);
+                Assert.Equal(new Vector2(0, 80), cap.anchoredPosition);
+
+                // After the demo a second tap puts the lotion away.
+                h.RunAll("tap " + Pages + "/Page3/Lotion", "wait 3.5", "tap " + Pages + "/Page3/Lotion", "wait 1");
                 Assert.Equal(new Vector2(0, 80), cap.anchoredPosition);
             }
         }
@@ -236,6 +247,16 @@ namespace Game.Tests
                 }
                 h.Run("wait 1");
                 Assert.Null(h.Find(Pages + "/Page2/Paper/WaxPaper(Clone)"));
+
+                // Left twice in a row, the wax fades once, from the second leave.
+                ScribbleTool waxTool = h.Get<ScribbleTool>(Pages + "/Page2/Wax");
+                waxTool.ResetStatus();
+                h.Run("wait 0.5");
+                waxTool.ResetStatus();
+                h.Run("wait 0.5");
+                Assert.True(Layer(h, "Wax").IsInited);
+                h.Run("wait 0.5");
+                Assert.False(Layer(h, "Wax").IsInited);
             }
         }
     }
