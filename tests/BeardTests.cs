@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The beard station (jobs 5, 8, 9) and the rules its tools rest on.</summary>
+    /// <summary>The beard station, its bench paging and face, and the rules its tools rest on.</summary>
     public class BeardTests
     {
         const string Bench = "Canvas/Bottom/ToolBench";
@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job5_ToolsWorkOnTheModel()
+        public void ToolsWorkOnTheModel()
         {
             using (Harness h = Enter())
             {
@@ -59,7 +59,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job8_BenchPagesBySwipeAndTopButtons()
+        public void BenchPagesBySwipeAndTopButtons()
         {
             using (Harness h = Enter())
             {
@@ -89,7 +89,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job9_FaceCyclesFollowsTheTouchAndSpeaks()
+        public void FaceCyclesFollowsTheTouchAndSpeaks()
         {
             using (Harness h = new Harness())
             {

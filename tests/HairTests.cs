@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The hair station (job 6), its bench paging (8) and face (9), through the host's commands.</summary>
+    /// <summary>The hair station, its bench paging and face, through the host's commands.</summary>
     public class HairTests
     {
         const string B = "Canvas/Bottom/ToolBench/PageView/Content/";

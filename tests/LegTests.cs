@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The leg station (jobs 7, 8) and the rules its tools rest on.</summary>
+    /// <summary>The leg station, its bench paging and the rules its tools rest on.</summary>
     public class LegTests
     {
         const string Bench = "Canvas/Bottom/ToolBench";
@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job7_LegToolsWorkAndFinishingReturnsToTheMap()
+        public void LegToolsWorkAndFinishingReturnsToTheMap()
         {
             using (Harness h = Enter(new Harness()))
             {
@@ -60,7 +60,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job8_BenchPagesBySwipeAndTopButtons()
+        public void BenchPagesBySwipeAndTopButtons()
         {
             using (Harness h = Enter(new Harness()))
             {
