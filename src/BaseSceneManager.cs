@@ -88,7 +88,7 @@ public class BaseSceneManager : MonoBehaviour
             // With _priorityLoadEncrypted set, the byte-reversed copy (file name plus ".txt") is
             // tried first and the plain file is the fallback. With it cleared, the order is
             // swapped. Example: "ui/bg.png" tries "ui/bg.png.txt", then "ui/bg.png".
-            bool isReversed = _priorityLoadEncrypted ? true : false;
+            bool isReversed = _priorityLoadEncrypted;
             string url = FilePath.streamingAssetPath + asset.url;
             WWW www = new WWW(url + (_priorityLoadEncrypted ? ".txt" : string.Empty));
             while (!www.isDone)
@@ -98,7 +98,7 @@ public class BaseSceneManager : MonoBehaviour
                 www.Dispose();
                 // The flag and the suffix flip together, so isReversed always matches the file
                 // that was actually read.
-                isReversed = _priorityLoadEncrypted ? false : true;
+                isReversed = !_priorityLoadEncrypted;
                 www = new WWW(url + (_priorityLoadEncrypted ? string.Empty : ".txt"));
                 while (!www.isDone)
                     yield return 0;
@@ -240,7 +240,7 @@ public class BaseSceneManager : MonoBehaviour
     {
         // Example: "ui/atlas.xml" becomes "ui/atlas.png". Only the last ".xml" is replaced.
         string atlasPath = asset.url.Substring(0, asset.url.LastIndexOf(".xml")) + ".png";
-        bool isReversed = _priorityLoadEncrypted ? true : false;
+        bool isReversed = _priorityLoadEncrypted;
         string url = FilePath.streamingAssetPath + atlasPath;
         WWW www = new WWW(url + (_priorityLoadEncrypted ? ".txt" : string.Empty));
         while (!www.isDone)
@@ -248,7 +248,7 @@ public class BaseSceneManager : MonoBehaviour
         if (null != www.error && www.error.Length > 0)
         {
             www.Dispose();
-            isReversed = _priorityLoadEncrypted ? false : true;
+            isReversed = !_priorityLoadEncrypted;
             www = new WWW(url + (_priorityLoadEncrypted ? string.Empty : ".txt"));
             while (!www.isDone)
                 yield return 0;

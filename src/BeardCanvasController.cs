@@ -142,7 +142,7 @@ public class BeardCanvasController : MonoBehaviour
     {
         // A show request is ignored while the bubble tool reports a bubble; hide requests always
         // go through.
-        if (true == _bubbleTool.HasBubble() && isShow)
+        if (_bubbleTool.HasBubble() && isShow)
         {
             return;
         }

@@ -117,7 +117,7 @@ public class BeardModelLink : MonoBehaviour
 		tool._bubbleContainer = bubbleContainer;
 		// The bubble check data comes from the CheckData component on the BubbleContainer, so that
 		// component must exist.
-		tool._checkData = (bubbleContainer.GetComponent<CheckData>())._checkData;
+		tool._checkData = bubbleContainer.GetComponent<CheckData>()._checkData;
 		tool.RefreshCheckData();
 	}
     

@@ -77,7 +77,7 @@ public class BeardViewController : MonoBehaviour {
         // Loads the prefab from Resources by role name; a missing prefab makes Instantiate fail.
         string path = string.Format("BeardModel/{0}", GameManager.Instance.RoleIndex.ToString());
         GameObject prefabModel = Resources.Load<GameObject>(path);
-        GameObject model = Instantiate(prefabModel) as GameObject;
+        GameObject model = Instantiate(prefabModel);
         // Keeps the prefab's local position and scale, because SetParent would otherwise keep
         // world values and change them.
         Vector3 localPosition = model.transform.localPosition;

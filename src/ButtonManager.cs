@@ -26,7 +26,7 @@ public class ButtonManager : MonoBehaviour
 	public RectTransform _btnShop;
 	public RectTransform _btnReset;
 
-	[UnityEngine.HeaderAttribute("Screenshot")]
+	[Header("Screenshot")]
 	public RectTransform _btnScreenshot;
 	public GameObject _prefabScreenshot;
 	public GameObject[] _itemHideInScreenshot;
@@ -74,7 +74,7 @@ public class ButtonManager : MonoBehaviour
 		if (null != _btnMoreGame) {
 			// Saved so that collapsing the vertical menu returns More Games to its starting height
 			// instead of 0.
-			_btnMoreGamePos = _btnMoreGame.GetComponent<Transform>().localPosition;
+			_btnMoreGamePos = _btnMoreGame.localPosition;
 			_btnMoreGame.transform.GetComponent<Button>().onClick.AddListener(MoreGameOnClick);
 		}
 		if (null != _btnMute) {
@@ -225,7 +225,7 @@ public class ButtonManager : MonoBehaviour
 	{
 		PlaySoundClick();
 		MenuClose();
-		TipBoxHandler tipBox = GameObject.Instantiate(Resources.Load<TipBoxHandler>("TipBox")).GetComponent<TipBoxHandler>();
+		TipBoxHandler tipBox = GameObject.Instantiate(Resources.Load<TipBoxHandler>("TipBox"));
 		tipBox.TitleText = string.Empty;
 		tipBox.DetailText = "Are you sure you want to return to the main menu? Your current progress will be lost.";
 		// This runs only if the tip box invokes Callback. Reset listeners run before progress is

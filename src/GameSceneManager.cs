@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using System;
 using UnityEngine.UI;
 
 public abstract class GameSceneManager : BaseSceneManager
@@ -54,15 +53,15 @@ public abstract class GameSceneManager : BaseSceneManager
             }
             else
             {
-                Loading._current.OnLoadEnd += (Action<Loading>)((loading) =>
+                Loading._current.OnLoadEnd += (loading) =>
                 {
                     Loading._current.Remove();
-                });
+                };
             }
-            Loading._current.OnRemoved += (Action<Loading>)((loading) =>
+            Loading._current.OnRemoved += (loading) =>
             {
                 OnLoadingRemoved();
-            });
+            };
         }
         else
         {

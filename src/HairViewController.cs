@@ -34,7 +34,7 @@ public class HairViewController : MonoBehaviour
         var original = Resources.Load<GameObject>(key);
         // Local position and scale are read before reparenting and written back afterwards, so the
         // prefab keeps its own authored values under this transform.
-        var model = Object.Instantiate(original) as GameObject;
+        var model = Object.Instantiate(original);
 
         var position = model.transform.localPosition;
         var scale = model.transform.localScale;

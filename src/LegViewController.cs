@@ -131,7 +131,7 @@ public class LegViewController : MonoBehaviour
             path += "LegGirl";
         var _modelPrefab = Resources.Load<GameObject>(path);
 
-        var model = (GameObject) Instantiate(_modelPrefab);
+        var model = Instantiate(_modelPrefab);
 
         // Local position and scale are saved before parenting and restored after, so the prefab's
         // own offsets apply relative to this transform.

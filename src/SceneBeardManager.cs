@@ -152,7 +152,7 @@ public class SceneBeardManager : GameSceneManager {
     }
 
 	private void ShowOpenParticle() {
-        Particle2DSystem particle = Instantiate(Resources.Load<Particle2DSystem>(string.Format("Particle/BeardOpening"))) as Particle2DSystem;
+        Particle2DSystem particle = Instantiate(Resources.Load<Particle2DSystem>("Particle/BeardOpening"));
 		Vector3 localScale = particle.transform.localScale;
 		particle.transform.SetParent(_viewController.transform);
 		particle.transform.localPosition = Vector3.zero;
@@ -173,7 +173,7 @@ public class SceneBeardManager : GameSceneManager {
         // 在进入地图界面时，解锁该场景，下次可以接着玩
         GameManager.Instance.UnlockLevelIndex = 1;
 
-		Loading scene = Instantiate(Resources.Load<Loading>("LoadingCustom")) as Loading;
+		Loading scene = Instantiate(Resources.Load<Loading>("LoadingCustom"));
 		scene._nextSceneName = "SceneMap";
     }
 

@@ -290,8 +290,7 @@ public class SceneHomeManager : GameSceneManager
                 item.DOAnchorPosY(65, 0.5f).SetEase(Ease.Linear);
             }
 
-            var moreGameY = _moreGameY;
-            _btnMoreGame.DOLocalMoveY(moreGameY - 1.034f, 0.5f).SetEase(Ease.Linear);
+            _btnMoreGame.DOLocalMoveY(_moreGameY - 1.034f, 0.5f).SetEase(Ease.Linear);
             GameManager.Instance.RemoveAdBannerRect(_homeCanvas);
         }
 

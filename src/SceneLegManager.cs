@@ -74,23 +74,23 @@ public class SceneLegManager : GameSceneManager
         // the new texture, not the prefab one.
         var messy = _modelLeg.Find("MessyDirt").GetComponent<RenderTexturePainter>();
         messy.SourceTexture = GetCacheAsset(_viewController.GetLegMessy()).texture;
-        messy.GetComponent<RenderTexturePainter>().ResetCanvas();
+        messy.ResetCanvas();
 
         var scrub = _modelLeg.Find("Scrub").GetComponent<RenderTexturePainter>();
         scrub.SourceTexture = GetCacheAsset(_viewController.GetLegScrub()).texture;
-        scrub.GetComponent<RenderTexturePainter>().ResetCanvas();
+        scrub.ResetCanvas();
 
         var wax = _modelLeg.Find("Wax").GetComponent<RenderTexturePainter>();
         wax.SourceTexture = GetCacheAsset(_viewController.GetLegWax()).texture;
-        wax.GetComponent<RenderTexturePainter>().ResetCanvas();
+        wax.ResetCanvas();
 
         var dirt = _modelLeg.Find("Dirt").GetComponent<RenderTexturePainter>();
         dirt.SourceTexture = GetCacheAsset(_viewController.GetLegDirt()).texture;
-        dirt.GetComponent<RenderTexturePainter>().ResetCanvas();
+        dirt.ResetCanvas();
 
         var lotion = _modelLeg.Find("Lotion").GetComponent<RenderTexturePainter>();
         lotion.SourceTexture = GetCacheAsset(_viewController.GetLegLotion()).texture;
-        lotion.GetComponent<RenderTexturePainter>().ResetCanvas();
+        lotion.ResetCanvas();
     }
 
     protected override void OnLoadingRemoved()

@@ -110,7 +110,7 @@ public class SceneMapManager : GameSceneManager
 		PlayVo(vo);
 
         // Focus 
-        FocusToEntry(new Vector2(toPos.x, toPos.y), () =>
+        FocusToEntry(toPos, () =>
           {
               // The scene change starts after the 0.1 s delay and the 1 s zoom, and then waits one
               // more second before loading.

@@ -95,7 +95,7 @@ public class TanTool : ScribbleTool {
         .AppendCallback(() => {
             _bottleSqueeze.SetActive(false);
             _bottle.enabled = true;
-        }).Append(_bottle.rectTransform.DOLocalMove(new Vector3(initBottlePosition.x, initBottlePosition.y, initBottlePosition.z), 0.6f).SetEase(Ease.InSine))
+        }).Append(_bottle.rectTransform.DOLocalMove(initBottlePosition, 0.6f).SetEase(Ease.InSine))
         .Join(_bottle.rectTransform.DOLocalRotate(initBottleRotation, 0.6f))
         .AppendInterval(0.5f)
         .AppendCallback(() => {

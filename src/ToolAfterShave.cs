@@ -31,7 +31,7 @@ public class ToolAfterShave : MonoBehaviour {
             return;
         }
 
-        GameObject cream = Instantiate(_prefabCream) as GameObject;
+        GameObject cream = Instantiate(_prefabCream);
         // The cream is placed as a sibling of the scar with the scar's local position and scale so
         // it covers it exactly.
         cream.transform.SetParent(scar.transform.parent);

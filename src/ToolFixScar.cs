@@ -51,7 +51,7 @@ public class ToolFixScar : MonoBehaviour
         tool.GetComponent<UGUIDrag>()._dragTarget.GetComponent<Image>().enabled = false;
 
         // The plaster sound replaces the usual end-of-drag sound, once only.
-        tool.GetComponent<CollisionTriggerTool>().IsSkipEndDragSoundOnce = true;
+        tool.IsSkipEndDragSoundOnce = true;
 
         target.GetComponent<SpriteRenderer>().enabled = false;
 

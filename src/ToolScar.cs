@@ -3,7 +3,6 @@ using DG.Tweening;
 
 public class ToolScar : MonoBehaviour {
 
-    static TweenCallback ds;
     public bool _isShow = true;
 
 	// Use this for initialization
