@@ -76,7 +76,7 @@ public class BaseButton : MonoBehaviour
 		if (null != _clickSound) {
 			audioMgr.PlaySoundEffect (_clickSound, 1f, 0f);
 		} else {
-			audioMgr.PlaySoundEffect (ResPath.SFX_BOTTOM_CLICK, 1f, 0f);
+			audioMgr.PlaySoundEffect (ResPath.SFX_BUTTON_CLICK, 1f, 0f);
 		}
 	}
 }

@@ -238,12 +238,12 @@ public class BaseTool : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, 
     {
         // The angle of the press-to-current vector, flipped so that an upward drag gives about 90
         // degrees; e.g. a move straight up gives 90 and a move straight right gives 180.
-        float radian = -Mathf.Atan2(eventData.pressPosition.y - eventData.position.y,
+        float angle = -Mathf.Atan2(eventData.pressPosition.y - eventData.position.y,
             eventData.pressPosition.x - eventData.position.x) * Mathf.Rad2Deg;
 
         // Only a drag moving up within 60 degrees of vertical (30..150) and still rising this
         // frame counts as a tool drag; anything else is left for the page view.
-        if (eventData.delta.y > 0 && radian > 30 && radian < 150)
+        if (eventData.delta.y > 0 && angle > 30 && angle < 150)
         {
             return true;
         }
@@ -560,10 +560,10 @@ public class BaseTool : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, 
             return;
         }
 
-        float radian = -Mathf.Atan2(eventData.pressPosition.y - eventData.position.y, eventData.pressPosition.x - eventData.position.x) * Mathf.Rad2Deg;
+        float angle = -Mathf.Atan2(eventData.pressPosition.y - eventData.position.y, eventData.pressPosition.x - eventData.position.x) * Mathf.Rad2Deg;
         // Same upward-angle test as DragValidCheck; those moves belong to the tool, so the page
         // view is not fed them.
-        if (eventData.delta.y > 0 && radian > 30 && radian < 150)
+        if (eventData.delta.y > 0 && angle > 30 && angle < 150)
         {
             return;
         }

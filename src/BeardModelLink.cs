@@ -56,14 +56,14 @@ public class BeardModelLink : MonoBehaviour
         tool._arrayPainter[1] = _beard.Find("Middle").GetComponent<RenderTexturePainter>();
         tool._arrayPainter[2] = _beard.Find("Front").GetComponent<RenderTexturePainter>();
 
-        CollisionTriggerTool tool2 = _toolGrowBeard.GetComponent<CollisionTriggerTool>();
-        tool2._arrayCollidersContainer[0] = _beard.Find("Messy");
-        tool2._arrayCollidersContainer[1] = _beard.Find("Red");
-        tool2._arrayCollidersContainer[2] = _beard.Find("Scar");
-        tool2._arrayCollidersContainer[3] = _beard.Find("Fur");
+        CollisionTriggerTool triggerTool = _toolGrowBeard.GetComponent<CollisionTriggerTool>();
+        triggerTool._arrayCollidersContainer[0] = _beard.Find("Messy");
+        triggerTool._arrayCollidersContainer[1] = _beard.Find("Red");
+        triggerTool._arrayCollidersContainer[2] = _beard.Find("Scar");
+        triggerTool._arrayCollidersContainer[3] = _beard.Find("Fur");
 		// Refresh after filling the containers so the tool rebuilds its collider list from the new
 		// model.
-		tool2.RefreshCollidersList();
+		triggerTool.RefreshCollidersList();
     }
 
     private void LinkScraper() {
@@ -72,11 +72,11 @@ public class BeardModelLink : MonoBehaviour
 		tool._arrayPainter[1] = _beard.Find("Middle").GetComponent<RenderTexturePainter>();
 		tool._arrayPainter[2] = _beard.Find("Front").GetComponent<RenderTexturePainter>();
 
-        CollisionTriggerTool tool2 = _toolScraper.GetComponent<CollisionTriggerTool>();
-        tool2._arrayCollidersContainer[0] = _beard.Find("Messy");
-        tool2._arrayCollidersContainer[1] = _beard.Find("Red");
-        tool2._arrayCollidersContainer[2] = _beard.Find("Scar");
-		tool2.RefreshCollidersList();
+        CollisionTriggerTool triggerTool = _toolScraper.GetComponent<CollisionTriggerTool>();
+        triggerTool._arrayCollidersContainer[0] = _beard.Find("Messy");
+        triggerTool._arrayCollidersContainer[1] = _beard.Find("Red");
+        triggerTool._arrayCollidersContainer[2] = _beard.Find("Scar");
+		triggerTool.RefreshCollidersList();
     }
 
     private void LinkElectricShaverRound() {
@@ -96,19 +96,19 @@ public class BeardModelLink : MonoBehaviour
 		ScribbleTool tool = _toolShaver.GetComponent<ScribbleTool>();
         tool._arrayPainter[0] = _beard.Find("Bottom").GetComponent<RenderTexturePainter>();
 
-        CollisionTriggerTool tool2 = _toolShaver.GetComponent<CollisionTriggerTool>();
-        tool2._arrayCollidersContainer[0] = _beard.Find("Red");
-        tool2._arrayCollidersContainer[1] = _beard.Find("Scar");
-		tool2.RefreshCollidersList();
+        CollisionTriggerTool triggerTool = _toolShaver.GetComponent<CollisionTriggerTool>();
+        triggerTool._arrayCollidersContainer[0] = _beard.Find("Red");
+        triggerTool._arrayCollidersContainer[1] = _beard.Find("Scar");
+		triggerTool.RefreshCollidersList();
     }
 
     private void LinkElectricShaver() {
         ScribbleTool tool = _toolElectricShaver.GetComponent<ScribbleTool>();
         tool._arrayPainter[0] = _beard.Find("Front").GetComponent<RenderTexturePainter>();
 
-        CollisionTriggerTool tool2 = _toolElectricShaver.GetComponent<CollisionTriggerTool>();
-        tool2._arrayCollidersContainer[0] = _beard.Find("Messy");
-		tool2.RefreshCollidersList();
+        CollisionTriggerTool triggerTool = _toolElectricShaver.GetComponent<CollisionTriggerTool>();
+        triggerTool._arrayCollidersContainer[0] = _beard.Find("Messy");
+		triggerTool.RefreshCollidersList();
     }
 
     private void LinkBubble() {

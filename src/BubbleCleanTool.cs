@@ -65,7 +65,7 @@ public class BubbleCleanTool : BaseTool
 		bool isTotalEmpty = true;
 		// Set only when this frame actually removed a bubble, so the done event comes from a wipe
 		// and not from a scene that began with no bubbles.
-		bool isCheckPointEmpty = false;
+		bool isBubbleRemoved = false;
 		for (int i = 0; i < _bubbleTools.Length; i++)
 		{
 			var tool = _bubbleTools [i];
@@ -73,7 +73,7 @@ public class BubbleCleanTool : BaseTool
 			tool.RemoveBubble ((null != _drag._triggerPosition ? _drag._triggerPosition : _drag._dragTarget).position, _cleanRadius);
 			if (oldCount > tool.DicBubbleCount)
 			{
-				isCheckPointEmpty = true;
+				isBubbleRemoved = true;
 			}
 			if (tool.DicBubbleCount > 0)
 			{
@@ -82,7 +82,7 @@ public class BubbleCleanTool : BaseTool
 		}
 		// The flag limits the event to once per drag. It is cleared at drag begin and end, so the
 		// event can fire again in a later drag.
-		if (!_isCleanDone && isTotalEmpty && isCheckPointEmpty)
+		if (!_isCleanDone && isTotalEmpty && isBubbleRemoved)
 		{
 			_isCleanDone = true;
 			OnCleanDone.Invoke ();

@@ -11,10 +11,10 @@ public class ButtonManager : MonoBehaviour
 	private const string URL_FACEBOOK = "https://www.facebook.com/ellanix";
 	private const string URL_PRIVACYPOLICY = "https://www.ellanix.com/privacy-policy/";
 	/// <summary>
-	/// This copies ResPath.SFX_BOTTOM_CLICK once, so later reassignment of that field does not
+	/// This copies ResPath.SFX_BUTTON_CLICK once, so later reassignment of that field does not
 	/// reach this value.
 	/// </summary>
-	private static string SOUND_ITEM_CLICK = ResPath.SFX_BOTTOM_CLICK;
+	private static string SOUND_ITEM_CLICK = ResPath.SFX_BUTTON_CLICK;
 	// BUTTON
 	public RectTransform _btnMenu;
 	public RectTransform _btnMute;
@@ -124,7 +124,7 @@ public class ButtonManager : MonoBehaviour
 	}
 
 	private void PlaySoundPopup(){
-		AudioManager.Instance.PlaySoundEffect (ResPath.SFX_BOTTOM_CLICK, 1.0f, 0.0f);
+		AudioManager.Instance.PlaySoundEffect (ResPath.SFX_BUTTON_CLICK, 1.0f, 0.0f);
 	}
 
 	/// <summary>
@@ -241,7 +241,7 @@ public class ButtonManager : MonoBehaviour
 
 	public void MenuOnClick(bool isExpand)
 	{
-		AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK, 1.0f, 0.0f);
+		AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK, 1.0f, 0.0f);
 		// Expanded items sit SPACE apart, with the last child nearest. For example, with 3
 		// children, index 2 goes to 130, index 1 to 260 and index 0 to 390.
 		const float SPACE = 130.0f;

@@ -75,19 +75,19 @@ public class CollisionTriggerTool : BaseTool
     /// </summary>
     public void RefreshCollidersList()
     {
-        List<Collider2D> findCollidersContainer = new List<Collider2D>();
+        List<Collider2D> foundColliders = new List<Collider2D>();
         if (null != _arrayCollidersContainer && _arrayCollidersContainer.Length > 0)
         {
-            for (int cols = 0; cols < _arrayCollidersContainer.Length; cols++)
+            for (int i = 0; i < _arrayCollidersContainer.Length; i++)
             {
-                Collider2D[] cds = _arrayCollidersContainer[cols].GetComponentsInChildren<Collider2D>();
-                for (int col = 0; col < cds.Length; col++)
+                Collider2D[] childColliders = _arrayCollidersContainer[i].GetComponentsInChildren<Collider2D>();
+                for (int j = 0; j < childColliders.Length; j++)
                 {
-                    findCollidersContainer.Add(cds[col]);
+                    foundColliders.Add(childColliders[j]);
                 }
             }
 
-            _colliders = findCollidersContainer.ToArray();
+            _colliders = foundColliders.ToArray();
         }
 
         // 刷新后，碰撞体默认禁用

@@ -111,15 +111,15 @@ public abstract class GameSceneManager : BaseSceneManager
         string path = GetTipActionIconPath(tipActionIconFormat);
         ResManager.Instance.LoadAsset(new ResManager.Asset(path, ResManager.AssetType.Sprite, ResManager.AssetPath.StreamingAssets), (ResManager.Asset obj) =>
         {
-            Image avatarImg = _tipAction.Find("Icon").GetComponent<Image>();
+            Image iconImage = _tipAction.Find("Icon").GetComponent<Image>();
             // Alpha is raised only on the first load; later loads just swap the sprite.
             if (!_hasInitTipAction)
             {
                 _hasInitTipAction = true;
-                avatarImg.color = new Color(1, 1, 1, 1);
+                iconImage.color = new Color(1, 1, 1, 1);
             }
-            avatarImg.sprite = obj.sprite;
-            avatarImg.SetNativeSize();
+            iconImage.sprite = obj.sprite;
+            iconImage.SetNativeSize();
         });
     }
     public void ShowTipAction(bool isShow)

@@ -129,9 +129,9 @@ public class LegViewController : MonoBehaviour
             path += "LegBoy";
         else
             path += "LegGirl";
-        var _modelPrefab = Resources.Load<GameObject>(path);
+        var modelPrefab = Resources.Load<GameObject>(path);
 
-        var model = Instantiate(_modelPrefab);
+        var model = Instantiate(modelPrefab);
 
         // Local position and scale are saved before parenting and restored after, so the prefab's
         // own offsets apply relative to this transform.

@@ -41,8 +41,8 @@ public class MapBtnArea : BaseButton
 		Vector3 pos = rcArea.localPosition;
 		// For example, a position of (300, 200) at x scale 2 gives (1.5, 1).
 		float scale = rcArea.localScale.x * 100.0f;
-		Vector2 pos2 = new Vector2 (pos.x / scale, pos.y / scale);
-		map.GotoScene (_entryType, pos2, _vo);
+		Vector2 toPos = new Vector2 (pos.x / scale, pos.y / scale);
+		map.GotoScene (_entryType, toPos, _vo);
 
 		// Stop particle
 		StartCoroutine (StopParticle ());

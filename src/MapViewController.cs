@@ -52,14 +52,14 @@ public class MapViewController : MonoBehaviour
         
     }
 
-	void AnimSign(Transform _sign){
+	void AnimSign(Transform sign){
 		// Swings to -25 first, then ping-pongs forever between -25 and 25 while pulsing to 1.2
 		// scale; the loop is never killed here.
-		_sign.DOLocalRotate(new Vector3(0, 0, -25), 1f, RotateMode.Fast).OnComplete(()=>{
+		sign.DOLocalRotate(new Vector3(0, 0, -25), 1f, RotateMode.Fast).OnComplete(()=>{
 			float timeAnim = 1.1f;
 			Sequence seq = DOTween.Sequence();
-			seq.Append(_sign.DOLocalRotate(new Vector3(0, 0, 25), timeAnim, RotateMode.Fast));
-			seq.Join(_sign.DOScale(new Vector3(1.2f, 1.2f, 1f), timeAnim));
+			seq.Append(sign.DOLocalRotate(new Vector3(0, 0, 25), timeAnim, RotateMode.Fast));
+			seq.Join(sign.DOScale(new Vector3(1.2f, 1.2f, 1f), timeAnim));
 			seq.SetLoops(-1, LoopType.Yoyo); // Ping-pong
 		});
 	}

@@ -199,10 +199,10 @@ public class ModelEmotion : MonoBehaviour
 
 		// A sad clip still queued goes with the old queue, so InsertSad may queue it again.
 		if(_listEmotionName.Contains(NAME_SAD)){ _isShowingSad = false; }
-		RefreshListIndex();
+		RefreshListEmotionName();
 	}
 
-	void RefreshListIndex(){
+	void RefreshListEmotionName(){
 		_listEmotionName.Clear();
 		foreach (var item in _targetEmotionStrings)
 		{
@@ -215,7 +215,7 @@ public class ModelEmotion : MonoBehaviour
 		if(_nextEmotion != null){ return; }
 
 		if(_listEmotionName.Count == 0){
-			RefreshListIndex();
+			RefreshListEmotionName();
 		}
 
 

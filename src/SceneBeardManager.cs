@@ -173,8 +173,8 @@ public class SceneBeardManager : GameSceneManager {
         // 在进入地图界面时，解锁该场景，下次可以接着玩
         GameManager.Instance.UnlockLevelIndex = 1;
 
-		Loading scene = Instantiate(Resources.Load<Loading>("LoadingCustom"));
-		scene._nextSceneName = "SceneMap";
+		Loading loading = Instantiate(Resources.Load<Loading>("LoadingCustom"));
+		loading._nextSceneName = "SceneMap";
     }
 
     private void CheckHideShop() {
@@ -194,7 +194,7 @@ public class SceneBeardManager : GameSceneManager {
     }
 
 	public override void ShowShop() {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         ShowBaseShop(delegate (UnlockManager.IAP_TYPE iapType) {
             _lockItemHandler.IapUnlock(iapType, delegate (GameObject[] arrayLockItem) {
                 CheckHideShop();
@@ -230,7 +230,7 @@ public class SceneBeardManager : GameSceneManager {
 
     public void UnlockLevel()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         ShowMiniShop(ShopController.MINI_SHOP_TYPE.LEVELS, "SceneBeard", delegate (UnlockManager.IAP_TYPE iapType) {
             _lockItemHandler.IapUnlock(iapType, delegate (GameObject[] arrayLockItem) {
                 UnlockActions(iapType, arrayLockItem);

@@ -174,7 +174,7 @@ public class SceneHairManager : GameSceneManager
 
     public override void ShowShop()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         ShowBaseShop(iap =>
         {
             _lockItemHandler.IapUnlock(iap, arrayLockItem =>
@@ -210,11 +210,11 @@ public class SceneHairManager : GameSceneManager
                 else
                 {
                     var lockItem = arrayLockItem[i];
-                    var unlockItemMe = lockItem.GetComponent<UGUIDrag>();
-                    if (null != unlockItemMe)
+                    var drag = lockItem.GetComponent<UGUIDrag>();
+                    if (null != drag)
                     {
-                        unlockItemMe.SetItemLock(null);
-                        unlockItemMe.IsCanDrag = true;
+                        drag.SetItemLock(null);
+                        drag.IsCanDrag = true;
                     }
                 }
             }
@@ -223,7 +223,7 @@ public class SceneHairManager : GameSceneManager
 
     public void UnlockLevel()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         ShowMiniShop(ShopController.MINI_SHOP_TYPE.LEVELS, "SceneHair", iap =>
         {
             _lockItemHandler.IapUnlock(iap, arrayLockItem =>

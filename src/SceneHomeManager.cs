@@ -241,19 +241,19 @@ public class SceneHomeManager : GameSceneManager
     {
         ShowBlockView();
 
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         // The pulse is killed first so its scale does not fight the press tween; currentScaleX is
         // read mid-pulse, so the press settles at whatever scale it was.
         _animPlay.Kill();
         var currentScaleX = _btnPlay.transform.localScale.x;
-        var spawnSeq = DOTween.Sequence();
-        spawnSeq.PrependInterval(0.1f);
+        var pressSeq = DOTween.Sequence();
+        pressSeq.PrependInterval(0.1f);
         // Press effect: shrink by 0.1, then 0.2, then back, 0.2 s each, then start the game. Input
         // stays blocked.
-        spawnSeq.Append(_btnPlay.transform.DOScale(new Vector3(currentScaleX - 0.1f, currentScaleX - 0.1f, 1), 0.2f));
-        spawnSeq.Append(_btnPlay.transform.DOScale(new Vector3(currentScaleX - 0.2f, currentScaleX - 0.2f, 1), 0.2f));
-        spawnSeq.Append(_btnPlay.transform.DOScale(new Vector3(currentScaleX, currentScaleX, 1), 0.2f));
-        spawnSeq.AppendCallback(() => { StartGame(); });
+        pressSeq.Append(_btnPlay.transform.DOScale(new Vector3(currentScaleX - 0.1f, currentScaleX - 0.1f, 1), 0.2f));
+        pressSeq.Append(_btnPlay.transform.DOScale(new Vector3(currentScaleX - 0.2f, currentScaleX - 0.2f, 1), 0.2f));
+        pressSeq.Append(_btnPlay.transform.DOScale(new Vector3(currentScaleX, currentScaleX, 1), 0.2f));
+        pressSeq.AppendCallback(() => { StartGame(); });
     }
 
     /// <summary>
@@ -304,7 +304,7 @@ public class SceneHomeManager : GameSceneManager
 
     public override void ShowShop()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         var lockItemHandler = GameObject.Find("LockItemHandler").GetComponent<LockItemHandler>();
         ShowBaseShop(
             delegate(UnlockManager.IAP_TYPE iapType)

@@ -228,7 +228,7 @@ public class SceneLegManager : GameSceneManager
 
     public override void ShowShop()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
 
         ShowBaseShop((UnlockManager.IAP_TYPE iapType) =>
         {
@@ -282,7 +282,7 @@ public class SceneLegManager : GameSceneManager
 
     public void UnlockLevel()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
 
         ShowMiniShop(ShopController.MINI_SHOP_TYPE.LEVELS, "SceneLeg", (UnlockManager.IAP_TYPE iapType) =>
         {

@@ -178,8 +178,8 @@ public class SceneMapManager : GameSceneManager
         float scale = (_mapLayer.transform.localScale.x == _mapLayerScale) ? 2f : 1f;
 
         // The layer moves opposite to the target, scaled, so the target ends up at the centre.
-        float fromX = -toPos.x * scale;
-        float fromY = -toPos.y * scale;
+        float targetX = -toPos.x * scale;
+        float targetY = -toPos.y * scale;
 
 
         if (scale > 1)
@@ -190,29 +190,29 @@ public class SceneMapManager : GameSceneManager
             // zoom is the most the layer may shift before its edge shows. At 2x: 768/100/2 = 3.84
             // and 1364/100/2 = 6.82 units.
             Vector2 screenBound = new Vector2(768, 1364);
-            float screenWidh = screenBound.x / 100 / 2 * extraScale;
-            float screenHeight = screenBound.y / 100 / 2 * extraScale;
-            if (fromX > screenWidh)
+            float maxShiftX = screenBound.x / 100 / 2 * extraScale;
+            float maxShiftY = screenBound.y / 100 / 2 * extraScale;
+            if (targetX > maxShiftX)
             {
-                fromX = screenWidh;
+                targetX = maxShiftX;
             }
-            if (fromX < -screenWidh)
+            if (targetX < -maxShiftX)
             {
-                fromX = -screenWidh;
+                targetX = -maxShiftX;
             }
-            if (fromY > screenHeight)
+            if (targetY > maxShiftY)
             {
-                fromY = screenHeight;
+                targetY = maxShiftY;
             }
-            if (fromY < -screenHeight)
+            if (targetY < -maxShiftY)
             {
-                fromY = -screenHeight;
+                targetY = -maxShiftY;
             }
         }
 
         Sequence mySequence = DOTween.Sequence();
         mySequence.PrependInterval(0.1f);
-        mySequence.Append(_mapLayer.transform.DOLocalMove(new Vector3(fromX, fromY, _mapLayerPos.z), duration).SetEase(Ease.Linear));
+        mySequence.Append(_mapLayer.transform.DOLocalMove(new Vector3(targetX, targetY, _mapLayerPos.z), duration).SetEase(Ease.Linear));
         mySequence.Join(_mapLayer.transform.DOScale(new Vector3(scale, scale, 1f), duration).SetEase(Ease.Linear));
         mySequence.AppendCallback(delegate
         {
@@ -230,7 +230,7 @@ public class SceneMapManager : GameSceneManager
 
 	public override void ShowShop ()
 	{
-		AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK, 1.0f, 0.0f);
+		AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK, 1.0f, 0.0f);
 
 		// After a purchase, hide the shop if nothing is locked any more.
 		this.ShowBaseShop((iapType) => { 

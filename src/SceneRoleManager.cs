@@ -141,7 +141,7 @@ public class SceneRoleManager : GameSceneManager
 
 	public override void ShowShop ()
 	{
-		AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK, 1.0f, 0.0f);
+		AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK, 1.0f, 0.0f);
 
 		this.ShowBaseShop((iapType) => { 
 			_lockItemHandler.IapUnlock(iapType, (arrayLockItem) =>{

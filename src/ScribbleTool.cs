@@ -409,7 +409,7 @@ public class ScribbleTool : BaseTool
         Vector3 pressScreenPos = Camera.main.WorldToScreenPoint(dragTarget.position);
         foreach (RenderTexturePainter painter in _arrayPainter)
         {
-            var usePenTexture = painter._isUseVectorGraphic;
+            var isUseVectorGraphic = painter._isUseVectorGraphic;
             if (_usePenTexture)
             {
                 painter._isUseVectorGraphic = false;
@@ -419,7 +419,7 @@ public class ScribbleTool : BaseTool
 
             if (_usePenTexture)
             {
-                painter._isUseVectorGraphic = usePenTexture;
+                painter._isUseVectorGraphic = isUseVectorGraphic;
             }
         }
     }
@@ -443,10 +443,10 @@ public class ScribbleTool : BaseTool
             Vector3 pressScreenPos = Camera.main.WorldToScreenPoint(dragTarget.position);
             foreach (RenderTexturePainter painter in _arrayPainter)
             {
-                var usePenTexture = painter._isUseVectorGraphic;
+                var isUseVectorGraphic = painter._isUseVectorGraphic;
                 painter._isUseVectorGraphic = false;
                 painter.Drawing(pressScreenPos, null, true);
-                painter._isUseVectorGraphic = usePenTexture;
+                painter._isUseVectorGraphic = isUseVectorGraphic;
             }
         }
 

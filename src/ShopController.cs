@@ -65,7 +65,7 @@ public class ShopController : MonoBehaviour
 
     private void Buy(UnlockManager.IAP_TYPE iapType)
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         NetLoading.Show();
         PluginManager.Instance.store.Purchase(iapType.ToString(), (bool isPaid) =>
         {
@@ -78,7 +78,7 @@ public class ShopController : MonoBehaviour
 
     private void VideoOnClick()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         PluginManager.Instance.ShowRewardVideo((bool isWatched) =>
         {
             if (null != VideoLockCallback)

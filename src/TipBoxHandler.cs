@@ -34,7 +34,7 @@ public class TipBoxHandler : MonoBehaviour
 
     private void OkOnClick()
     {
-        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BOTTOM_CLICK);
+        AudioManager.Instance.PlaySoundEffect(ResPath.SFX_BUTTON_CLICK);
         if (null != Callback)
             Callback();
         Destroy(gameObject);

@@ -15,12 +15,12 @@ public class ToolScissors : MonoBehaviour
 
     private bool _isKaCaAnimating = false;
 
-    private float _time;
+    private float _lastSnipTime;
 
     /// <summary>
     /// The idle snip repeats at most once per this many seconds (1) while the scissors are held.
     /// </summary>
-    private float _timeCount = 1;
+    private float _snipInterval = 1;
 
     private bool _isCanTrigger = true;
 
@@ -60,11 +60,11 @@ public class ToolScissors : MonoBehaviour
         }
 
         // For example, picked up at 10.0s, the first idle snip comes at 11.0s, then at 12.0s.
-        if (Time.time - _time < _timeCount)
+        if (Time.time - _lastSnipTime < _snipInterval)
         {
             return;
         }
-        _time = Time.time;
+        _lastSnipTime = Time.time;
 
         KaCaAnim(null);
     }
@@ -73,11 +73,11 @@ public class ToolScissors : MonoBehaviour
     {
         if (isPickup)
         {
-            _time = Time.time;
+            _lastSnipTime = Time.time;
         }
         else
         {
-            _time = 0;
+            _lastSnipTime = 0;
         }
         
         _isPickup = isPickup;
