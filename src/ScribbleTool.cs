@@ -330,8 +330,8 @@ public class ScribbleTool : BaseTool
             _currentTool = this;
 
             // 如果是替换材质，那么第一个绘制笔刷是主笔刷，比如涂鸦笔则是白色，替换材质则是新材质，第二个绘制笔刷是辅助笔刷，比如涂鸦笔则是镂空，替换材质则是白色
-            if ((_scribbleType == ScribbleType.Replace
-                || _scribbleType == ScribbleType.ReplaceErase))
+            if (_scribbleType == ScribbleType.Replace
+                || _scribbleType == ScribbleType.ReplaceErase)
             {
                 if (_useLastTexture 
                     && null != _lastTexture)

@@ -171,12 +171,10 @@ public class ToolLegLotion : ScribbleTool
             {
                 // i grows by 2 per pass, so alpha goes 1, 0.98 and so on over 50 frames, ending at
                 // 0.02 before Dispose.
-                for (int i = 0; i < 100; i++)
+                for (int i = 0; i < 100; i += 2)
                 {
                     painter.CanvasAlpha = 1 - i * 0.01f;
                     yield return new WaitForEndOfFrame();
-
-                    i++;
                 }
 
                 painter.Dispose();

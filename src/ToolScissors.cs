@@ -96,10 +96,9 @@ public class ToolScissors : MonoBehaviour
         _left.DOKill();
         _right.DOKill();
 
-        Tweener animLeft;
         // Each blade turns 9 degrees and back over 0.2s in total; when the right one finishes,
         // both are reset to identity.
-        animLeft = _left.DOLocalRotate(new Vector3(0, 0, 9f), 0.1f).SetLoops(2, LoopType.Yoyo);
+        Tweener animLeft = _left.DOLocalRotate(new Vector3(0, 0, 9f), 0.1f).SetLoops(2, LoopType.Yoyo);
         _right.DOLocalRotate(new Vector3(0, 0, -9f), 0.1f).SetLoops(2, LoopType.Yoyo)
             .OnComplete(() =>
             {
